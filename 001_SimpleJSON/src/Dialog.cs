@@ -112,14 +112,15 @@ public class Dialog : MonoBehaviour
 
     public static Dialog OpenDialog(Dialog template, System.Action<bool> resultCallback)
     {
-        // dialogCurrentOpened is only read here, so this guard depends on it being set somewhere
-        // else.
+        // The opened dialog is kept below; once closed it is destroyed, so the guard lets the next
+        // one open.
         if(dialogCurrentOpened)
             throw new System.InvalidOperationException($"You can't open two dialogs at the same time");
 
         var dialog = Instantiate(template);
         dialog.name = template.name;
         dialog.m_ResultCallback = resultCallback;
+        dialogCurrentOpened = dialog;
         return dialog;
     }
 

@@ -6,9 +6,6 @@ using UnityEngine;
 [ExecuteInEditMode]
 public class DisableForTargetPlataform : MonoBehaviour
 {
-    /// <summary>
-    /// The simulation setting is never read by the code here.
-    /// </summary>
     [SerializeField, Tooltip("Only works inside the editor, use for convinience")] private Simulate m_EditorSimulation;
     [SerializeField] private GameObject[] m_Mobile;
     [SerializeField] private GameObject[] m_Standalone;
@@ -25,9 +22,11 @@ public class DisableForTargetPlataform : MonoBehaviour
         if (!Application.isPlaying)
             return;
 
-        // Always takes the non-standalone branch, which hides the mobile objects and shows the
-        // standalone ones.
-        Disable(false);
+        // In the editor the simulation setting picks the target; elsewhere the real platform does.
+        bool mobile = Application.isMobilePlatform;
+        if (Application.isEditor && m_EditorSimulation != Simulate.AcctualTarget)
+            mobile = m_EditorSimulation == Simulate.Mobile;
+        Disable(mobile);
     }
 
     /// <summary>

@@ -235,9 +235,8 @@ public class PromoDisplay : MonoBehaviour
                     break;
                 }
 
-                // This adds "/imgs/" after a baseURL that already ends in a slash, giving
-                // "promo//imgs/".
-                string imageURL = baseURL + "/imgs/" + promoloc.image;
+                // No slash is added here, so baseURL must end in one.
+                string imageURL = baseURL + "imgs/" + promoloc.image;
 
                 using (var imageRequest = UnityWebRequestTexture.GetTexture(imageURL))
                 {

@@ -12,9 +12,9 @@ public class SwapSpriteForRuntimePlataform : MonoBehaviour
     private const bool m_TakeOther = false;
 
     /// <summary>
-    /// Always returns the mobile sprite, on every platform.
+    /// Returns the mobile sprite on mobile platforms and the other one elsewhere.
     /// </summary>
-    public Sprite sprite { get { return m_SpriteMobile; } }
+    public Sprite sprite { get { return Application.isMobilePlatform ? m_SpriteMobile : m_Sprite; } }
 
     private void Awake()
     {

@@ -132,9 +132,8 @@ public static class XMLHelper
         {
             Type t = item.FieldType;
 
-            // Primitives are assigned directly. Strings and enums are not primitive, so they fall
-            // through to the recursive call.
-            if (t.IsPrimitive)
+            // Primitives, strings and enums are assigned directly.
+            if (t.IsPrimitive || t == typeof(string) || t.IsEnum)
             {
                 item.SetValue(destination, item.GetValue(source));
                 continue;

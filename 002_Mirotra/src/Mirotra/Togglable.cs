@@ -11,7 +11,7 @@ namespace Mirotra
     public class Togglable : SimpleBehaviour, IPointerClickHandler, IPointerEnterHandler, IPointerExitHandler
     {
         [SerializeField]
-        [NotEditable(NotEditableIn.Play)]
+        [NotEditable(NotEditableIn.PlayMode)]
         private bool m_State;
         public bool State
         {
@@ -20,7 +20,7 @@ namespace Mirotra
             {
                 // Sounds play only when the value actually changes; the animator bool is set every
                 // time so it stays in sync.
-                if (SetPropertyUtility.SetStruct(ref m_State, value))
+                if (Assigns.Struct(ref m_State, value))
                 {
                     // <<< SE TOCA
                     if (m_State)
