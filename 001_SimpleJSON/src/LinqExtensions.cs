@@ -42,4 +42,20 @@ public static class LinqExtensions
 		}
 		return minIndex;
 	}
+
+	/// <summary>
+	/// Index of the first element equal to item, or -1 when absent.
+	/// </summary>
+	public static int IndexOf<T>(this T[] array, T item)
+	{
+		return Array.IndexOf(array, item);
+	}
+
+	/// <summary>
+	/// A random element by UnityEngine.Random; default for an empty array.
+	/// </summary>
+	public static T RandomElement<T>(this T[] array)
+	{
+		return array.Length == 0 ? default(T) : array[UnityEngine.Random.Range(0, array.Length)];
+	}
 }

@@ -129,6 +129,7 @@ namespace UnityEngine
                 return null;
             }
             var c = (Component)Activator.CreateInstance(type, true);
+            Serial.FillDefaults(c);
             Attach(c);
             return c;
         }

@@ -83,6 +83,21 @@ namespace UnityEngine
             return copy;
         }
 
+        // Unity never leaves a serialized string, array, list or [Serializable] class null in a new component.
+        internal static void FillDefaults(object obj, int depth = 0)
+        {
+            foreach (FieldInfo f in Fields(obj.GetType()))
+            {
+                Type t = f.FieldType;
+                if (f.GetValue(obj) != null || typeof(Object).IsAssignableFrom(t) || t.IsValueType || depth > 7)
+                    continue;
+                object v = t == typeof(string) ? "" : t.IsArray ? Array.CreateInstance(t.GetElementType(), 0) : New(t);
+                f.SetValue(obj, v);
+                if (!t.IsArray && !IsList(t) && t != typeof(string))
+                    FillDefaults(v, depth + 1);
+            }
+        }
+
         internal static void CopyFields(object from, object to, Dictionary<Object, Object> map, int depth = 0)
         {
             foreach (FieldInfo f in Fields(from.GetType()))

@@ -1,0 +1,73 @@
+// Tells which kind of input the player is using (joystick, keyboard and mouse, or touch), watched every frame.
+using UnityEngine;
+
+public class InputContext
+{
+    /// <summary>
+    /// In this order: InputContextObjects maps each value v to the flag 1 &lt;&lt; v.
+    /// </summary>
+    public enum InputType
+    {
+        Joystick,
+        Keyboard,
+        Touch,
+    }
+
+    /// <summary>
+    /// The hidden persistent object that looks at the input each frame.
+    /// </summary>
+    public class InputContextWatcher : MonoBehaviour
+    {
+        void Update()
+        {
+            InputType type;
+            if (Input.touchCount > 0)
+                type = InputType.Touch;
+            else if (JoystickButtonDown())
+                type = InputType.Joystick;
+            else if (Input.anyKeyDown || Input.GetMouseButtonDown(0) || Input.GetMouseButtonDown(1))
+                type = InputType.Keyboard;
+            else
+                return;
+
+            if (type != Current)
+            {
+                current = type;
+                OnInputChanged?.Invoke(type);
+            }
+        }
+
+        static bool JoystickButtonDown()
+        {
+            // Unity's default Submit and Cancel buttons include the pad's first two buttons.
+            return Input.GetButtonDown("Submit") || Input.GetButtonDown("Cancel");
+        }
+    }
+
+    static InputContextWatcher watcher;
+
+    static InputType? current;
+
+    /// <summary>
+    /// Until input comes: touch on mobile platforms, else keyboard.
+    /// </summary>
+    public static InputType Current => current ?? (Application.isMobilePlatform ? InputType.Touch : InputType.Keyboard);
+
+    /// <summary>
+    /// Raised with the new input type when it changes.
+    /// </summary>
+    public static event System.Action<InputType> OnInputChanged;
+
+    [RuntimeInitializeOnLoadMethod]
+    static void Init()
+    {
+        if (watcher)
+            return;
+
+        current = null;
+        var go = new GameObject("InputContextWatcher");
+        go.hideFlags = HideFlags.HideAndDontSave;
+        watcher = go.AddComponent<InputContextWatcher>();
+        Object.DontDestroyOnLoad(go);
+    }
+}

@@ -1,0 +1,33 @@
+// The Mirotra game's shape (the lock of tiles), a project class missing from the repo, written from its callers.
+using UnityEngine;
+
+namespace Mirotra
+{
+    /// <summary>
+    /// The lock: acts on every Tile under it.
+    /// </summary>
+    public class Shape : SimpleBehaviour
+    {
+        public bool Interactive
+        {
+            set
+            {
+                foreach (var tile in GetComponentsInChildren<Tile>(true))
+                {
+                    tile.Interactive = value;
+                }
+            }
+        }
+
+        /// <summary>
+        /// Puts every tile in the Scrambled state, so the player can turn them.
+        /// </summary>
+        public void Scramble()
+        {
+            foreach (var tile in GetComponentsInChildren<Tile>(true))
+            {
+                tile.Scramble();
+            }
+        }
+    }
+}

@@ -1,0 +1,24 @@
+// The Mirotra game's level entry of a pack, a project class missing from the repo, written from its callers.
+using System;
+using UnityEngine;
+
+namespace Mirotra
+{
+    [Serializable]
+    public class UnityScene
+    {
+        [SerializeField] private string m_Name;
+
+        public string Name => m_Name;
+
+        // Set by UnityScenePackHelper at start; not saved with the pack.
+        public UnityScenePack Pack { get; set; }
+        public int PackIndex { get; set; }
+        public int SceneNumber { get; set; }
+
+        public void Load()
+        {
+            Transition.ChangeTo(Name);
+        }
+    }
+}
