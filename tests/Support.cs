@@ -74,7 +74,7 @@ public sealed class NewsServerProcess : IDisposable
 
     public NewsServerProcess(string dataFolder = null)
     {
-        string exe = Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "..", "..", "..", "..", "stubs", "NewsServer", "bin", "Debug", "net48", "NewsServer.exe");
+        string exe = Path.Combine(Path.GetDirectoryName(new Uri(typeof(GameTest).Assembly.CodeBase).LocalPath), "..", "..", "..", "..", "stubs", "NewsServer", "bin", "Debug", "net48", "NewsServer.exe");
         dataFolder = dataFolder ?? Path.Combine(Path.GetDirectoryName(exe), "data");
         Port = FreePort();
         m_Process = Process.Start(new ProcessStartInfo("mono", $"\"{exe}\" \"{dataFolder}\" {Port}") { UseShellExecute = false, RedirectStandardOutput = true });

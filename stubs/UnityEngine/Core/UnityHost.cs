@@ -14,7 +14,7 @@ namespace UnityEngine
         public static List<(LogType type, string message)> Logs { get; } = new List<(LogType, string)>();
         public static List<string> OpenedUrls { get; } = new List<string>();
         public static bool QuitRequested { get; set; }
-        public static string ResourcesPath { get; set; } = Path.Combine(Path.GetDirectoryName(typeof(UnityHost).Assembly.Location), "Resources");
+        public static string ResourcesPath { get; set; } = Path.Combine(Path.GetDirectoryName(new Uri(typeof(UnityHost).Assembly.CodeBase).LocalPath), "Resources");
         internal static Action OnReset, OnRender;
 
         // Runs every static [RuntimeInitializeOnLoadMethod] method of the game assembly.
