@@ -51,10 +51,11 @@ namespace CUDLR
 
         static string[] Words(string line) => (line ?? "").Split(new[] { ' ', '\t' }, StringSplitOptions.RemoveEmptyEntries);
 
-        // Runs the longest command whose words start the line, with the other words as args;
-        // main-thread commands wait for Update.
+        // Echoes the line, then runs the longest command whose words start it, with the other words
+        // as args; main-thread commands wait for Update.
         public static void Run(string line)
         {
+            Log("> " + line);
             var words = Words(line);
             var best = (s_Commands ??= FindCommands())
                 .Where(c => Words(c.m_command).Length <= words.Length
