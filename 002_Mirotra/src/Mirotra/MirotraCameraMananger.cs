@@ -452,8 +452,8 @@ namespace Mirotra {
 			// Game over runs once; the state stays Over, so taps never focus again afterwards.
 			if (State == MirotraCameraStates.Over) yield break;
 
-			State = MirotraCameraStates.Over;
 			Unfocus();
+			State = MirotraCameraStates.Over;
 
 			over = true;
 			float time = 0;

@@ -25,7 +25,7 @@ namespace Mirotra
         {
             filter = GetComponent<MeshFilter>();
             // A mesh already on the filter is kept; combining runs only when the filter has none.
-            if (filter.mesh != null)
+            if (filter.sharedMesh != null)
             {
                 return;
             }

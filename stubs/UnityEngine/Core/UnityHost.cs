@@ -52,16 +52,23 @@ namespace UnityEngine
             Send(all, "Update");
             Coroutine.ResumeAll(false);
             Send(all, "LateUpdate");
+            DestroyPending();
             OnRender?.Invoke();
             Coroutine.ResumeAll(true);
+            DestroyPending();
+            Input.EndFrame();
+            Time.frameCount++;
+        }
+
+        // Unity destroys after the update loop, before rendering.
+        static void DestroyPending()
+        {
             while (Object.s_PendingDestroy.Count > 0)
             {
                 Object[] dead = Object.s_PendingDestroy.ToArray();
                 Object.s_PendingDestroy.Clear();
                 Array.ForEach(dead, Object.DestroyImmediate);
             }
-            Input.EndFrame();
-            Time.frameCount++;
         }
 
         static void Send(Behaviour[] all, string message)

@@ -72,13 +72,15 @@ namespace UnityEngine
 
         public Mesh sharedMesh { get => m_Mesh; set { m_Mesh = value; m_Own = false; } }
 
-        // The first read swaps a shared mesh for this filter's own copy, as Unity does; null when no mesh is set.
+        // The first read swaps a shared mesh for this filter's own copy, or makes a new one when none is set, as Unity does.
         public Mesh mesh
         {
             get
             {
-                if (m_Mesh && !m_Own) { m_Mesh = m_Mesh.Copy(m_Mesh.name + " Instance"); m_Own = true; }
-                return m_Mesh ? m_Mesh : null;
+                if (!m_Mesh) m_Mesh = new Mesh();
+                else if (!m_Own) m_Mesh = m_Mesh.Copy(m_Mesh.name + " Instance");
+                m_Own = true;
+                return m_Mesh;
             }
             set { m_Mesh = value; m_Own = true; }
         }
