@@ -79,8 +79,10 @@ namespace UnityEngine
         public static void DontDestroyOnLoad(Object target)
         {
             GameObject go = target as GameObject ?? (target as Component)?.gameObject;
-            if (!IsNull(go))
-                go.transform.root.gameObject.MoveToScene(SceneManagement.SceneManager.s_DontDestroy);
+            if (!IsNull(go) && go.transform.parent)
+                Debug.LogWarning("DontDestroyOnLoad only works for root GameObjects or components on root GameObjects.");
+            else if (!IsNull(go))
+                go.MoveToScene(SceneManagement.SceneManager.s_DontDestroy);
         }
 
         public static Object Instantiate(Object original) => Cloner.Instantiate(original, null);
