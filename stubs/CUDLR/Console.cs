@@ -1,5 +1,6 @@
 // Replacement of CUDLR's Console (commands found by [Command], typed lines, output), written from this project's callers.
 using System;
+using System.Collections.Concurrent;
 using System.Collections.Generic;
 using System.Linq;
 using System.Reflection;
@@ -10,7 +11,7 @@ namespace CUDLR
     public static class Console
     {
         static List<CommandAttribute> s_Commands;
-        static readonly Queue<QueuedCommand> s_Queue = new Queue<QueuedCommand>();
+        static readonly ConcurrentQueue<QueuedCommand> s_Queue = new ConcurrentQueue<QueuedCommand>();
         static readonly StringBuilder s_Output = new StringBuilder();
 
         // Everything logged so far, a line each.
@@ -18,36 +19,14 @@ namespace CUDLR
 
         public static void Log(string str) { lock (s_Output) s_Output.Append(str).Append('\n'); }
 
-        static Type[] TypesOf(Assembly assembly)
-        {
-            try { return assembly.GetTypes(); }
-            catch (ReflectionTypeLoadException e) { return e.Types.Where(t => t != null).ToArray(); }
-            catch (Exception) { return new Type[0]; }
-        }
-
-        // Every static method marked [Command] in the loaded assemblies, with its callback set.
-        static List<CommandAttribute> FindCommands()
-        {
-            var commands = new List<CommandAttribute>();
-            var flags = BindingFlags.Static | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly;
-            foreach (var method in AppDomain.CurrentDomain.GetAssemblies().SelectMany(TypesOf).SelectMany(t => t.GetMethods(flags)))
+        // Every static method of this assembly marked [Command], with its callback set (as CUDLR does).
+        static List<CommandAttribute> FindCommands() => typeof(Console).Assembly.GetTypes()
+            .SelectMany(t => t.GetMethods(BindingFlags.Static | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly))
+            .SelectMany(m => m.GetCustomAttributes<CommandAttribute>().Select(command =>
             {
-                foreach (CommandAttribute command in method.GetCustomAttributes(typeof(CommandAttribute), false))
-                {
-                    if (method.GetParameters().Length == 0)
-                    {
-                        var simple = (CommandAttribute.CallbackSimple)Delegate.CreateDelegate(typeof(CommandAttribute.CallbackSimple), method);
-                        command.m_callback = args => simple();
-                    }
-                    else
-                    {
-                        command.m_callback = (CommandAttribute.Callback)Delegate.CreateDelegate(typeof(CommandAttribute.Callback), method);
-                    }
-                    commands.Add(command);
-                }
-            }
-            return commands;
-        }
+                command.m_callback = args => m.Invoke(null, m.GetParameters().Length > 0 ? new object[] { args } : null);
+                return command;
+            })).ToList();
 
         static string[] Words(string line) => (line ?? "").Split(new[] { ' ', '\t' }, StringSplitOptions.RemoveEmptyEntries);
 
@@ -57,39 +36,33 @@ namespace CUDLR
         {
             Log("> " + line);
             var words = Words(line);
-            var best = (s_Commands ??= FindCommands())
-                .Where(c => Words(c.m_command).Length <= words.Length
-                    && Words(c.m_command).Select((w, i) => string.Equals(w, words[i], StringComparison.OrdinalIgnoreCase)).All(x => x))
-                .OrderByDescending(c => Words(c.m_command).Length).FirstOrDefault();
-            if (best == null)
-            {
+            var best = (s_Commands ??= FindCommands()).Select(c => (c, n: Words(c.m_command).Length))
+                .Where(x => Words(x.c.m_command).SequenceEqual(words.Take(x.n), StringComparer.OrdinalIgnoreCase))
+                .OrderByDescending(x => x.n).FirstOrDefault();
+            var queued = new QueuedCommand { command = best.c, args = words.Skip(best.n).ToArray() };
+            if (best.c == null)
                 Log("Command not found: " + line);
-                return;
-            }
-            var queued = new QueuedCommand { command = best, args = words.Skip(Words(best.m_command).Length).ToArray() };
-            if (!best.m_runOnMainThread) Execute(queued);
-            else lock (s_Queue) s_Queue.Enqueue(queued);
+            else if (best.c.m_runOnMainThread)
+                s_Queue.Enqueue(queued);
+            else
+                Execute(queued);
         }
 
         // Runs the queued commands; call it on the main thread.
         public static void Update()
         {
-            while (true)
-            {
-                QueuedCommand queued;
-                lock (s_Queue)
-                {
-                    if (s_Queue.Count == 0) return;
-                    queued = s_Queue.Dequeue();
-                }
+            while (s_Queue.TryDequeue(out var queued))
                 Execute(queued);
-            }
         }
 
         static void Execute(QueuedCommand queued)
         {
             try { queued.command.m_callback(queued.args); }
-            catch (Exception e) { Log("Command " + queued.command.m_command + " failed: " + e.GetType().Name + ": " + e.Message); }
+            catch (Exception e)
+            {
+                e = (e as TargetInvocationException)?.InnerException ?? e;
+                Log("Command " + queued.command.m_command + " failed: " + e.GetType().Name + ": " + e.Message);
+            }
         }
     }
 }

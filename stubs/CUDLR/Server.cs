@@ -1,6 +1,5 @@
 // Replacement of CUDLR's Server: serves the console over HTTP on 127.0.0.1 while enabled, written from this project's callers.
 using System;
-using System.Collections.Concurrent;
 using System.Net;
 using System.Text;
 using System.Threading;
@@ -14,11 +13,10 @@ namespace CUDLR
 
         static Server s_Instance;
         HttpListener m_Listener;
-        readonly ConcurrentQueue<string> m_Lines = new ConcurrentQueue<string>();
 
+        // One server for the session, kept across scene loads.
         void Awake()
         {
-            // One server for the session, kept across scene loads.
             if (s_Instance && s_Instance != this)
             {
                 Destroy(gameObject);
@@ -30,57 +28,51 @@ namespace CUDLR
 
         void OnEnable()
         {
-            if (s_Instance != this) return;
+            if (s_Instance != this)
+                return;
+            var listener = new HttpListener();
             try
             {
-                m_Listener = new HttpListener();
-                m_Listener.Prefixes.Add("http://127.0.0.1:" + Port + "/");
-                m_Listener.Start();
+                listener.Prefixes.Add("http://127.0.0.1:" + Port + "/");
+                listener.Start();
             }
             catch (Exception e)
             {
                 Debug.LogError("CUDLR server could not listen on port " + Port + ": " + e.Message);
-                m_Listener = null;
                 return;
             }
-            var listener = m_Listener;
+            m_Listener = listener;
             new Thread(() => Listen(listener)) { IsBackground = true }.Start();
         }
 
         void OnDisable()
         {
-            if (m_Listener != null) m_Listener.Close();
+            m_Listener?.Close();
             m_Listener = null;
         }
 
-        void Update()
-        {
-            while (m_Lines.TryDequeue(out string line)) Console.Run(line);
-            Console.Update();
-        }
+        void Update() => Console.Update();
 
-        void Listen(HttpListener listener)
+        // /console/run?command=LINE types a line (echoed in the output); /console/out gives the output.
+        static void Listen(HttpListener listener)
         {
             while (listener.IsListening)
             {
                 HttpListenerContext context;
                 try { context = listener.GetContext(); }
                 catch (Exception) { return; }
-                string path = context.Request.Url.AbsolutePath.TrimEnd('/');
-                string answer = null;
+                string path = context.Request.Url.AbsolutePath.TrimEnd('/'), answer = null;
                 if (path == "/console/run")
                 {
-                    m_Lines.Enqueue(context.Request.QueryString["command"] ?? "");
+                    Console.Run(context.Request.QueryString["command"] ?? "");
                     answer = "OK";
                 }
                 else if (path == "/console/out")
-                {
                     answer = Console.Output;
-                }
                 var response = context.Response;
                 response.StatusCode = answer == null ? 404 : 200;
-                byte[] bytes = Encoding.UTF8.GetBytes(answer ?? "Not found");
                 response.ContentType = "text/plain; charset=utf-8";
+                byte[] bytes = Encoding.UTF8.GetBytes(answer ?? "Not found");
                 try { response.OutputStream.Write(bytes, 0, bytes.Length); response.Close(); }
                 catch (Exception) { }
             }

@@ -4,25 +4,19 @@ using UnityEngine;
 namespace Cinemachine
 {
     public abstract class CinemachineComponentBase : MonoBehaviour { }
-
     public class NoiseSettings : ScriptableObject { }
 
     public class CinemachineBasicMultiChannelPerlin : CinemachineComponentBase
     {
         public NoiseSettings m_NoiseProfile;
         public float m_AmplitudeGain = 1f;
-        public float m_FrequencyGain = 1f;
     }
 
     // Its pipeline components live on its own GameObject.
     public class CinemachineVirtualCamera : MonoBehaviour
     {
         public int m_Priority = 10;
-        public Transform m_LookAt;
-        public Transform m_Follow;
-
-        public Transform LookAt { get => m_LookAt; set => m_LookAt = value; }
-        public Transform Follow { get => m_Follow; set => m_Follow = value; }
+        public Transform LookAt;
 
         // A true null when there is none, so `??` works.
         public T GetCinemachineComponent<T>() where T : CinemachineComponentBase

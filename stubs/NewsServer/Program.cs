@@ -17,35 +17,32 @@ static class Program
             Console.Error.WriteLine("usage: NewsServer.exe DATA_FOLDER PORT");
             Environment.Exit(2);
         }
-        string data = Path.GetFullPath(args[0]);
+        string data = Path.GetFullPath(args[0]), prefix = "http://127.0.0.1:" + args[1] + "/";
         var listener = new HttpListener();
-        listener.Prefixes.Add("http://127.0.0.1:" + args[1] + "/");
+        listener.Prefixes.Add(prefix);
         listener.Start();
-        Console.WriteLine("Serving " + data + " on http://127.0.0.1:" + args[1] + "/");
+        Console.WriteLine("Serving " + data + " on " + prefix);
         while (true)
         {
             var context = listener.GetContext();
             var request = context.Request;
-            string body = new StreamReader(request.InputStream, Encoding.UTF8).ReadToEnd();
-            string path = Regex.Replace(request.Url.AbsolutePath, "/+", "/");
-            var match = Regex.Match(path, @"^/(news|promo)/(imgs/([^/]+))?$");
-            string file = null, type = "application/json; charset=utf-8";
+            string body = new StreamReader(request.InputStream, Encoding.UTF8).ReadToEnd(), file = null, type = "application/json; charset=utf-8";
+            var match = Regex.Match(Regex.Replace(request.Url.AbsolutePath, "/+", "/"), @"^/(news|promo)/(imgs/([^/]+))?$");
             string game = body.Split('&').Select(f => f.Split('=')).Where(f => f.Length == 2 && f[0] == "game")
                 .Select(f => Uri.UnescapeDataString(f[1].Replace('+', ' '))).FirstOrDefault() ?? "";
-            if (match.Success && match.Groups[2].Success)
+            if (match.Groups[3].Success)
             {
                 file = Path.Combine(data, "imgs", Path.GetFileName(Uri.UnescapeDataString(match.Groups[3].Value)));
                 type = file.EndsWith(".png") ? "image/png" : "image/jpeg";
             }
             else if (match.Success && request.HttpMethod == "POST" && Regex.IsMatch(game, @"^[\w-]+$"))
-            {
                 file = Path.Combine(data, game + ".json");
-            }
+            bool found = file != null && File.Exists(file);
             var response = context.Response;
-            response.StatusCode = file != null && File.Exists(file) ? 200 : 404;
-            byte[] bytes = response.StatusCode == 200 ? File.ReadAllBytes(file) : Encoding.UTF8.GetBytes("Not found");
-            response.ContentType = response.StatusCode == 200 ? type : "text/plain";
-            Console.WriteLine(request.HttpMethod + " " + request.Url.AbsolutePath + (body.Length > 0 ? " " + body : "") + " -> " + response.StatusCode);
+            response.StatusCode = found ? 200 : 404;
+            response.ContentType = found ? type : "text/plain";
+            byte[] bytes = found ? File.ReadAllBytes(file) : Encoding.UTF8.GetBytes("Not found");
+            Console.WriteLine(request.HttpMethod + " " + request.Url.AbsolutePath + " " + body + " -> " + response.StatusCode);
             try
             {
                 response.OutputStream.Write(bytes, 0, bytes.Length);

@@ -5,70 +5,43 @@ using System.Collections.Generic;
 using System.Globalization;
 using System.IO;
 using System.Linq;
-using System.Text;
+using System.Text.RegularExpressions;
+using Newtonsoft.Json;
 
 namespace SimpleJSON
 {
+    // A value node keeps its text (null text is JSON null). A missing key gives a lazy node that
+    // equals null and joins its parent when given a value.
     public class JSONNode
     {
         static readonly CultureInfo s_Inv = CultureInfo.InvariantCulture;
+        static readonly Regex s_String = new Regex(@"\G\s*""((?:[^""\\]|\\.)*)""");
+        string m_Text;
+        bool m_IsString;
+        JSONNode m_Parent;
+        string m_Key;
 
-        // A missing key gives a lazy node that equals null and joins its parent when assigned.
-        public virtual JSONNode this[string key] { get => new JSONLazyNode(this, key); set { } }
-        public virtual string Value { get => ""; set { } }
-        internal virtual bool IsNull => false;
-        internal virtual void SetData(string text, bool isString) { }
-        public JSONClass AsObject => this as JSONClass;
+        public virtual JSONNode this[string key] { get => new JSONNode { m_Parent = this, m_Key = key }; set { } }
+        public virtual string Value { get => m_Text ?? ""; set => Set(value, true); }
+        internal virtual bool IsNull => m_Text == null;
+        public JSONClass AsObject => this is JSONArray ? null : this as JSONClass;
 
-        public int AsInt
+        public int AsInt { get => double.TryParse(Value, NumberStyles.Float, s_Inv, out double d) ? (int)d : 0; set => Set(value.ToString(s_Inv)); }
+        public float AsFloat { get => float.TryParse(Value, NumberStyles.Float, s_Inv, out float f) ? f : 0f; set => Set(value.ToString("R", s_Inv)); }
+        public bool AsBool { get => bool.TryParse(Value, out bool b) ? b : AsFloat != 0f; set => Set(value ? "true" : "false"); }
+
+        void Set(string text, bool isString = false)
         {
-            get => double.TryParse(Value, NumberStyles.Float, s_Inv, out double d) ? (int)d : 0;
-            set => SetData(value.ToString(s_Inv), false);
+            (m_Text, m_IsString) = (text, isString);
+            if (m_Parent is JSONNode parent)
+                parent[m_Key] = this;
         }
 
-        public float AsFloat
-        {
-            get => float.TryParse(Value, NumberStyles.Float, s_Inv, out float f) ? f : 0f;
-            set => SetData(value.ToString("R", s_Inv), false);
-        }
-
-        public bool AsBool
-        {
-            get => bool.TryParse(Value, out bool b) ? b : AsFloat != 0f;
-            set => SetData(value ? "true" : "false", false);
-        }
-
-        public static bool operator ==(JSONNode a, object b)
-        {
-            if (b == null) return a is null || a.IsNull;
-            return a is null ? b is JSONNode n && n.IsNull : ReferenceEquals(a, b);
-        }
-
+        public static bool operator ==(JSONNode a, object b) => b == null ? a is null || a.IsNull : a is null ? b is JSONNode n && n.IsNull : ReferenceEquals(a, b);
         public static bool operator !=(JSONNode a, object b) => !(a == b);
         public override bool Equals(object obj) => this == obj;
         public override int GetHashCode() => base.GetHashCode();
-        public override string ToString() => "null";
-
-        internal static string Quote(string s)
-        {
-            var sb = new StringBuilder("\"");
-            foreach (char c in s)
-            {
-                int i = "\"\\\n\r\t\b\f".IndexOf(c);
-                if (i >= 0) sb.Append('\\').Append("\"\\nrtbf"[i]);
-                else if (c < ' ') sb.Append("\\u").Append(((int)c).ToString("x4"));
-                else sb.Append(c);
-            }
-            return sb.Append('"').ToString();
-        }
-
-        public static JSONNode Parse(string aJSON)
-        {
-            int pos = 0;
-            var node = ParseValue(aJSON, ref pos);
-            if (SkipSpace(aJSON, ref pos) < aJSON.Length) throw Error(pos);
-            return node;
-        }
+        public override string ToString() => m_Text == null ? "null" : m_IsString ? JsonConvert.ToString(m_Text) : m_Text;
 
         public static JSONNode LoadFromFile(string aFileName) => Parse(File.ReadAllText(aFileName));
 
@@ -78,71 +51,64 @@ namespace SimpleJSON
             File.WriteAllText(aFileName, ToString());
         }
 
+        public static JSONNode Parse(string aJSON)
+        {
+            int pos = 0;
+            var node = ParseValue(aJSON, ref pos);
+            return Skip(aJSON, ref pos) < aJSON.Length ? throw Error(pos) : node;
+        }
+
         static Exception Error(int pos) => new FormatException("Bad JSON at " + pos);
 
-        static int SkipSpace(string s, ref int pos)
+        static int Skip(string s, ref int pos)
         {
-            while (pos < s.Length && char.IsWhiteSpace(s[pos])) pos++;
+            while (pos < s.Length && char.IsWhiteSpace(s[pos]))
+                pos++;
             return pos;
         }
 
         // Moves past the next non-space character, which must be one of chars; returns it.
-        static char Next(string s, ref int pos, string chars)
-        {
-            if (SkipSpace(s, ref pos) >= s.Length || chars.IndexOf(s[pos]) < 0) throw Error(pos);
-            return s[pos++];
-        }
+        static char Next(string s, ref int pos, string chars) => Skip(s, ref pos) < s.Length && chars.IndexOf(s[pos]) >= 0 ? s[pos++] : throw Error(pos);
 
         static JSONNode ParseValue(string s, ref int pos)
         {
-            if (SkipSpace(s, ref pos) >= s.Length) throw Error(pos);
-            char c = s[pos];
-            if (c == '"') return new JSONData(ParseString(s, ref pos), true);
+            char c = Skip(s, ref pos) < s.Length ? s[pos] : throw Error(pos);
+            if (c == '"')
+                return new JSONNode { m_Text = ParseString(s, ref pos), m_IsString = true };
             if (c == '{' || c == '[')
             {
-                pos++;
-                var obj = new JSONClass();
-                var arr = new JSONArray();
-                char end = c == '{' ? '}' : ']';
-                if (SkipSpace(s, ref pos) < s.Length && s[pos] == end) { pos++; }
+                var node = c == '{' ? new JSONClass() : new JSONArray();
+                char end = s[pos++] == '{' ? '}' : ']';
+                if (Skip(s, ref pos) < s.Length && s[pos] == end)
+                    pos++;
                 else
-                {
                     do
                     {
-                        if (c == '[') { arr.m_Items.Add(ParseValue(s, ref pos)); continue; }
-                        Next(s, ref pos, "\"");
-                        pos--;
-                        string key = ParseString(s, ref pos);
-                        Next(s, ref pos, ":");
-                        obj[key] = ParseValue(s, ref pos);
+                        string key = node.Count().ToString();
+                        if (c == '{')
+                        {
+                            key = ParseString(s, ref pos);
+                            Next(s, ref pos, ":");
+                        }
+                        node[key] = ParseValue(s, ref pos);
                     }
                     while (Next(s, ref pos, "," + end) == ',');
-                }
-                return c == '{' ? obj : arr;
+                return node;
             }
             int start = pos;
-            while (pos < s.Length && (char.IsLetterOrDigit(s[pos]) || "+-.".IndexOf(s[pos]) >= 0)) pos++;
+            while (pos < s.Length && (char.IsLetterOrDigit(s[pos]) || "+-.".IndexOf(s[pos]) >= 0))
+                pos++;
             string word = s.Substring(start, pos - start);
-            if (word == "null") return new JSONData(null, false);
-            if (word != "true" && word != "false" && !double.TryParse(word, NumberStyles.Float, s_Inv, out _)) throw Error(start);
-            return new JSONData(word, false);
+            return word == "null" ? new JSONNode() : word == "true" || word == "false" || double.TryParse(word, NumberStyles.Float, s_Inv, out _)
+                ? new JSONNode { m_Text = word } : throw Error(start);
         }
 
+        // A quoted string after spaces; JSON's escapes are a subset of those Regex.Unescape reads.
         static string ParseString(string s, ref int pos)
         {
-            var sb = new StringBuilder();
-            for (pos++; pos < s.Length; pos++)
-            {
-                char c = s[pos];
-                if (c == '"') { pos++; return sb.ToString(); }
-                if (c != '\\' || ++pos >= s.Length) { sb.Append(c); continue; }
-                c = s[pos];
-                int i = "nrtbf".IndexOf(c);
-                if (i >= 0) sb.Append("\n\r\t\b\f"[i]);
-                else if (c != 'u') sb.Append(c);
-                else if (pos + 4 < s.Length) { sb.Append((char)Convert.ToInt32(s.Substring(pos + 1, 4), 16)); pos += 4; }
-            }
-            throw Error(pos);
+            var m = s_String.Match(s, pos);
+            pos += m.Success ? m.Length : throw Error(pos);
+            return Regex.Unescape(m.Groups[1].Value);
         }
     }
 
@@ -152,54 +118,28 @@ namespace SimpleJSON
 
         public override JSONNode this[string key]
         {
-            get
-            {
-                int i = m_Items.FindIndex(p => p.Key == key);
-                return i >= 0 ? m_Items[i].Value : new JSONLazyNode(this, key);
-            }
+            get => m_Items.FirstOrDefault(p => p.Key == key).Value ?? base[key];
             set
             {
                 int i = m_Items.FindIndex(p => p.Key == key);
                 var item = new KeyValuePair<string, JSONNode>(key, value);
-                if (i >= 0) m_Items[i] = item;
-                else m_Items.Add(item);
+                if (i >= 0)
+                    m_Items[i] = item;
+                else
+                    m_Items.Add(item);
             }
         }
 
-        public override string Value { get => ToString(); set { } }
+        public override string Value => ToString();
+        internal override bool IsNull => false;
         public IEnumerator<KeyValuePair<string, JSONNode>> GetEnumerator() => m_Items.GetEnumerator();
         IEnumerator IEnumerable.GetEnumerator() => GetEnumerator();
-        public override string ToString() => "{" + string.Join(",", m_Items.Select(p => Quote(p.Key) + ":" + p.Value)) + "}";
+        public override string ToString() => "{" + string.Join(",", m_Items.Select(p => JsonConvert.ToString(p.Key) + ":" + p.Value)) + "}";
     }
 
-    internal class JSONArray : JSONNode
+    // Its items are kept under the keys "0", "1", ...; it is written back as a JSON array.
+    internal class JSONArray : JSONClass
     {
-        internal readonly List<JSONNode> m_Items = new List<JSONNode>();
-        public override string Value { get => ToString(); set { } }
-        public override string ToString() => "[" + string.Join(",", m_Items) + "]";
-    }
-
-    // A string, number or bool value as text; null text is JSON null.
-    internal class JSONData : JSONNode
-    {
-        string m_Text;
-        bool m_IsString;
-
-        internal JSONData(string text, bool isString) { SetData(text, isString); }
-        public override string Value { get => m_Text ?? ""; set => SetData(value, true); }
-        internal override bool IsNull => m_Text == null;
-        internal override void SetData(string text, bool isString) { m_Text = text; m_IsString = isString; }
-        public override string ToString() => m_Text == null ? "null" : m_IsString ? Quote(m_Text) : m_Text;
-    }
-
-    internal class JSONLazyNode : JSONNode
-    {
-        readonly JSONNode m_Parent;
-        readonly string m_Key;
-
-        internal JSONLazyNode(JSONNode parent, string key) { m_Parent = parent; m_Key = key; }
-        internal override bool IsNull => true;
-        public override string Value { get => ""; set => SetData(value, true); }
-        internal override void SetData(string text, bool isString) => m_Parent[m_Key] = new JSONData(text, isString);
+        public override string ToString() => "[" + string.Join(",", this.Select(p => p.Value)) + "]";
     }
 }

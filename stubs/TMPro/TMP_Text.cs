@@ -7,14 +7,10 @@ namespace TMPro
     public abstract class TMP_Text : MaskableGraphic
     {
         [SerializeField] protected string m_text = "";
-
-        public virtual string text { get => m_text; set => m_text = value; }
-
+        public string text { get => m_text; set => m_text = value; }
         // The only overload, so a value converting to string binds to it alone.
-        public void SetText(string text) => this.text = text;
+        public void SetText(string text) => m_text = text;
     }
 
     public class TextMeshProUGUI : TMP_Text { }
-
-    public class TextMeshPro : TMP_Text { }
 }

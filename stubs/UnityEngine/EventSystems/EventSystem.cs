@@ -1,27 +1,22 @@
-// Plain stand-in of Unity's UnityEngine.EventSystems (EventSystem, event data, handler interfaces), for running the game's scripts without Unity.
+// Plain stand-in of Unity's UnityEngine.EventSystems (EventSystem, pointer events) with the host's UI controls, for running the game's scripts without Unity.
+using System;
 using System.Collections.Generic;
+using System.Linq;
+using UnityEngine.Events;
+using UnityEngine.EventSystems;
 
 namespace UnityEngine.EventSystems
 {
-    public abstract class UIBehaviour : MonoBehaviour
-    {
-        public virtual bool IsActive() => isActiveAndEnabled;
-    }
+    public abstract class UIBehaviour : MonoBehaviour { }
 
     public class EventSystem : UIBehaviour
     {
         // Enabled event systems, most recently enabled first.
         static readonly List<EventSystem> s_Systems = new List<EventSystem>();
-
-        static EventSystem() => UnityHost.OnReset += () => s_Systems.Clear();
+        static EventSystem() => UnityHost.OnReset += s_Systems.Clear;
 
         public static EventSystem current => s_Systems.Count > 0 ? s_Systems[0] : null;
-
-        [SerializeField] GameObject m_FirstSelected;
-        GameObject m_CurrentSelected;
-
-        public GameObject firstSelectedGameObject { get => m_FirstSelected; set => m_FirstSelected = value; }
-        public GameObject currentSelectedGameObject => m_CurrentSelected;
+        public GameObject currentSelectedGameObject { get; private set; }
 
         void OnEnable()
         {
@@ -31,110 +26,65 @@ namespace UnityEngine.EventSystems
 
         void OnDisable() => s_Systems.Remove(this);
 
-        void Start()
-        {
-            if (m_FirstSelected && !m_CurrentSelected)
-                SetSelectedGameObject(m_FirstSelected);
-        }
-
-        public void SetSelectedGameObject(GameObject selected) => SetSelectedGameObject(selected, new BaseEventData(this));
-
-        // Sends OnDeselect to the old selection and OnSelect to the new one.
-        public void SetSelectedGameObject(GameObject selected, BaseEventData pointer)
-        {
-            if (selected == m_CurrentSelected)
-                return;
-            ExecuteEvents.Execute(m_CurrentSelected, pointer, ExecuteEvents.deselectHandler);
-            m_CurrentSelected = selected;
-            ExecuteEvents.Execute(selected, pointer, ExecuteEvents.selectHandler);
-        }
+        // Nothing here handles OnSelect/OnDeselect, so selecting only records the object.
+        public void SetSelectedGameObject(GameObject selected) => currentSelectedGameObject = selected;
     }
 
-    public class BaseEventData
+    public class PointerEventData
     {
-        public BaseEventData(EventSystem eventSystem) => this.eventSystem = eventSystem;
-        public EventSystem eventSystem { get; }
-        public bool used { get; private set; }
-        public void Use() => used = true;
+        public enum InputButton { Left, Right, Middle }
+        public PointerEventData(EventSystem eventSystem) { }
+        public InputButton button;
+        public int pointerId;
+        public RaycastResult pointerCurrentRaycast;
     }
 
-    public class PointerEventData : BaseEventData
-    {
-        public enum InputButton { Left = 0, Right = 1, Middle = 2 }
+    public struct RaycastResult { public Vector3 worldPosition; }
 
-        public PointerEventData(EventSystem eventSystem) : base(eventSystem) { }
-
-        public InputButton button { get; set; }
-        public int pointerId { get; set; }
-        public Vector2 position { get; set; }
-        public Vector2 delta { get; set; }
-        public int clickCount { get; set; }
-        public GameObject pointerEnter { get; set; }
-        public RaycastResult pointerCurrentRaycast { get; set; }
-        public RaycastResult pointerPressRaycast { get; set; }
-    }
-
-    public struct RaycastResult
-    {
-        public GameObject gameObject { get; set; }
-        public float distance;
-        public Vector3 worldPosition;
-        public Vector3 worldNormal;
-        public Vector2 screenPosition;
-        public bool isValid => gameObject != null;
-    }
-
-    // Needed by the game's camera only as a RequireComponent type: the host delivers pointer events itself.
+    // Only a RequireComponent type of the game's camera: the host delivers pointer events itself.
     public class PhysicsRaycaster : MonoBehaviour { }
 
     public interface IEventSystemHandler { }
     public interface IPointerClickHandler : IEventSystemHandler { void OnPointerClick(PointerEventData eventData); }
     public interface IPointerEnterHandler : IEventSystemHandler { void OnPointerEnter(PointerEventData eventData); }
     public interface IPointerExitHandler : IEventSystemHandler { void OnPointerExit(PointerEventData eventData); }
-    public interface IPointerDownHandler : IEventSystemHandler { void OnPointerDown(PointerEventData eventData); }
-    public interface IPointerUpHandler : IEventSystemHandler { void OnPointerUp(PointerEventData eventData); }
     public interface IBeginDragHandler : IEventSystemHandler { void OnBeginDrag(PointerEventData eventData); }
     public interface IDragHandler : IEventSystemHandler { void OnDrag(PointerEventData eventData); }
     public interface IEndDragHandler : IEventSystemHandler { void OnEndDrag(PointerEventData eventData); }
-    public interface ISelectHandler : IEventSystemHandler { void OnSelect(BaseEventData eventData); }
-    public interface IDeselectHandler : IEventSystemHandler { void OnDeselect(BaseEventData eventData); }
+}
 
-    public static class ExecuteEvents
+namespace UnityEngine
+{
+    public static partial class UnityHost
     {
-        public delegate void EventFunction<T1>(T1 handler, BaseEventData eventData);
+        // What LayoutRebuilder was asked to rebuild, in order (cleared by Reset).
+        public static List<(RectTransform rect, bool immediate)> LayoutRebuilds { get; } = new List<(RectTransform rect, bool immediate)>();
 
-        public static readonly EventFunction<ISelectHandler> selectHandler = (h, e) => h.OnSelect(e);
-        public static readonly EventFunction<IDeselectHandler> deselectHandler = (h, e) => h.OnDeselect(e);
+        // Each delivers as ExecuteEvents.ExecuteHierarchy and returns the GameObject that handled it, or null.
+        // Default data: left button, pointerId -1, a raycast hitting target's position.
+        public static GameObject PointerClick(GameObject target, PointerEventData data = null) => Deliver<IPointerClickHandler>(target, data, (h, e) => h.OnPointerClick(e));
+        public static GameObject PointerEnter(GameObject target, PointerEventData data = null) => Deliver<IPointerEnterHandler>(target, data, (h, e) => h.OnPointerEnter(e));
+        public static GameObject PointerExit(GameObject target, PointerEventData data = null) => Deliver<IPointerExitHandler>(target, data, (h, e) => h.OnPointerExit(e));
+        public static GameObject BeginDrag(GameObject target, PointerEventData data = null) => Deliver<IBeginDragHandler>(target, data, (h, e) => h.OnBeginDrag(e));
+        public static GameObject Drag(GameObject target, PointerEventData data = null) => Deliver<IDragHandler>(target, data, (h, e) => h.OnDrag(e));
+        public static GameObject EndDrag(GameObject target, PointerEventData data = null) => Deliver<IEndDragHandler>(target, data, (h, e) => h.OnEndDrag(e));
 
-        // Calls functor on every active and enabled component of target implementing T; an exception is logged.
-        public static bool Execute<T>(GameObject target, BaseEventData eventData, EventFunction<T> functor) where T : IEventSystemHandler
+        // Adds a persistent call to evt, as the inspector does.
+        public static void AddPersistentCall(UnityEventBase evt, Object target, string methodName) =>
+            evt.m_PersistentCalls.Add(new PersistentCall { m_Target = target, m_MethodName = methodName });
+
+        // The first object from target up its parents with active, enabled handlers gets the event; an exception is logged.
+        static GameObject Deliver<T>(GameObject target, PointerEventData data, Action<T, PointerEventData> send)
         {
-            if (!target)
-                return false;
-            var handlers = new List<T>();
-            foreach (var component in target.GetComponents<Component>())
-                if (component is T handler && (!(component is Behaviour b) || b.isActiveAndEnabled))
-                    handlers.Add(handler);
-            foreach (var handler in handlers)
+            data ??= new PointerEventData(EventSystem.current) { pointerId = -1, pointerCurrentRaycast = { worldPosition = target ? target.transform.position : Vector3.zero } };
+            for (var t = target ? target.transform : null; t != null; t = t.parent)
             {
-                try
-                {
-                    functor(handler, eventData);
-                }
-                catch (System.Exception e)
-                {
-                    Debug.LogException(e);
-                }
-            }
-            return handlers.Count > 0;
-        }
-
-        // Executes on the first object from root up its parents that handles T; returns it, or null.
-        public static GameObject ExecuteHierarchy<T>(GameObject root, BaseEventData eventData, EventFunction<T> functor) where T : IEventSystemHandler
-        {
-            for (var t = root ? root.transform : null; t != null; t = t.parent)
-                if (Execute(t.gameObject, eventData, functor))
+                var handlers = t.GetComponents<T>().Where(h => !(h is Behaviour b) || b.isActiveAndEnabled).ToList();
+                foreach (var h in handlers)
+                    try { send(h, data); } catch (Exception e) { Debug.LogException(e); }
+                if (handlers.Count > 0)
                     return t.gameObject;
+            }
             return null;
         }
     }

@@ -1,6 +1,7 @@
 // Plain stand-in of Unity's UnityEngine.Events (UnityAction, UnityEvent), for running the game's scripts without Unity.
 using System;
 using System.Collections.Generic;
+using System.Linq;
 using System.Reflection;
 using System.Runtime.ExceptionServices;
 
@@ -24,67 +25,46 @@ namespace UnityEngine.Events
     [Serializable]
     public abstract class UnityEventBase
     {
-        [SerializeField] List<PersistentCall> m_PersistentCalls = new List<PersistentCall>();
-        [NonSerialized] List<Delegate> m_Calls;
+        [SerializeField] internal List<PersistentCall> m_PersistentCalls = new List<PersistentCall>();
+        [NonSerialized] internal List<Delegate> m_Calls = new List<Delegate>();
 
-        internal List<PersistentCall> persistentCalls => m_PersistentCalls ?? (m_PersistentCalls = new List<PersistentCall>());
-        internal List<Delegate> calls => m_Calls ?? (m_Calls = new List<Delegate>());
-
-        public int GetPersistentEventCount() => persistentCalls.Count;
-        public Object GetPersistentTarget(int index) => persistentCalls[index].m_Target;
-        public string GetPersistentMethodName(int index) => persistentCalls[index].m_MethodName;
-        public void SetPersistentListenerState(int index, UnityEventCallState state) => persistentCalls[index].m_CallState = state;
+        public int GetPersistentEventCount() => m_PersistentCalls.Count;
+        public Object GetPersistentTarget(int index) => m_PersistentCalls[index].m_Target;
+        public string GetPersistentMethodName(int index) => m_PersistentCalls[index].m_MethodName;
+        public void SetPersistentListenerState(int index, UnityEventCallState state) => m_PersistentCalls[index].m_CallState = state;
 
         // Runtime listeners only, as in Unity.
-        public void RemoveAllListeners() => calls.Clear();
+        public void RemoveAllListeners() => m_Calls.Clear();
 
-        internal void AddCall(Delegate call) => calls.Add(call);
-        internal void RemoveCall(Delegate call) => calls.RemoveAll(c => c.Equals(call));
-
-        // Finds an instance method of obj (any access, up the hierarchy) by name and exact parameter types.
+        // An instance method of obj (any access, up the hierarchy) by name and exact parameter types.
         public static MethodInfo GetValidMethodInfo(object obj, string functionName, Type[] argumentTypes)
         {
-            for (var type = obj?.GetType(); type != null && type != typeof(object); type = type.BaseType)
+            for (var t = obj?.GetType(); t != null && t != typeof(object); t = t.BaseType)
             {
-                var method = type.GetMethod(functionName, BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly, null, argumentTypes, null);
-                if (method == null)
-                    continue;
-                var parameters = method.GetParameters();
-                bool match = true;
-                for (int i = 0; i < parameters.Length; i++)
-                    match &= parameters[i].ParameterType == argumentTypes[i];
-                if (match)
-                    return method;
+                var m = t.GetMethod(functionName, BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly, null, argumentTypes, null);
+                if (m != null && m.GetParameters().Select(p => p.ParameterType).SequenceEqual(argumentTypes))
+                    return m;
             }
             return null;
         }
 
-        // Invoke: runtime listeners (a copy, so listeners may change the list), then these.
-        internal Delegate[] Listeners() => calls.ToArray();
-
-        // Persistent calls that are not Off and whose target is alive: a method taking the argument, else one taking none.
-        internal void InvokePersistent(Type argType, object arg)
+        // Runtime listeners (a copy, so they may change the list), then the persistent calls that are not Off
+        // and whose target is alive: a method taking the argument, else one taking none.
+        internal void Invoke(Action<Delegate> call, Type argType = null, object arg = null)
         {
-            foreach (var pc in persistentCalls.ToArray())
+            foreach (var c in m_Calls.ToArray())
+                call(c);
+            foreach (var pc in m_PersistentCalls.ToArray())
             {
                 if (pc.m_CallState == UnityEventCallState.Off || !pc.m_Target || string.IsNullOrEmpty(pc.m_MethodName))
                     continue;
                 var method = argType == null ? null : GetValidMethodInfo(pc.m_Target, pc.m_MethodName, new[] { argType });
                 object[] args = method == null ? null : new[] { arg };
-                method = method ?? GetValidMethodInfo(pc.m_Target, pc.m_MethodName, Type.EmptyTypes);
+                method ??= GetValidMethodInfo(pc.m_Target, pc.m_MethodName, Type.EmptyTypes);
                 if (method == null)
-                {
                     Debug.LogError($"Method '{pc.m_MethodName}' not found on {pc.m_Target.name}");
-                    continue;
-                }
-                try
-                {
-                    method.Invoke(pc.m_Target, args);
-                }
-                catch (TargetInvocationException e)
-                {
-                    ExceptionDispatchInfo.Capture(e.InnerException).Throw();
-                }
+                else
+                    try { method.Invoke(pc.m_Target, args); } catch (TargetInvocationException e) { ExceptionDispatchInfo.Capture(e.InnerException).Throw(); }
             }
         }
     }
@@ -92,26 +72,16 @@ namespace UnityEngine.Events
     [Serializable]
     public class UnityEvent : UnityEventBase
     {
-        public void AddListener(UnityAction call) => AddCall(call);
-        public void RemoveListener(UnityAction call) => RemoveCall(call);
-        public void Invoke()
-        {
-            foreach (UnityAction call in Listeners())
-                call();
-            InvokePersistent(null, null);
-        }
+        public void AddListener(UnityAction call) => m_Calls.Add(call);
+        public void RemoveListener(UnityAction call) => m_Calls.RemoveAll(call.Equals);
+        public void Invoke() => Invoke(c => ((UnityAction)c)());
     }
 
     [Serializable]
     public abstract class UnityEvent<T0> : UnityEventBase
     {
-        public void AddListener(UnityAction<T0> call) => AddCall(call);
-        public void RemoveListener(UnityAction<T0> call) => RemoveCall(call);
-        public void Invoke(T0 arg0)
-        {
-            foreach (UnityAction<T0> call in Listeners())
-                call(arg0);
-            InvokePersistent(typeof(T0), arg0);
-        }
+        public void AddListener(UnityAction<T0> call) => m_Calls.Add(call);
+        public void RemoveListener(UnityAction<T0> call) => m_Calls.RemoveAll(call.Equals);
+        public void Invoke(T0 arg0) => Invoke(c => ((UnityAction<T0>)c)(arg0), typeof(T0), arg0);
     }
 }

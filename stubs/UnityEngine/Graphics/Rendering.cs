@@ -1,4 +1,4 @@
-// Plain stand-in of Unity's rendering types (Camera, Material, Shader, Graphics, Renderer, Gizmos, Gradient, QualitySettings): state kept, nothing drawn.
+// Plain stand-in of Unity's rendering, textures, meshes and colliders: state kept, nothing drawn; Physics.Raycast hits box colliders.
 using System;
 using System.Collections.Generic;
 using System.Linq;
@@ -6,98 +6,64 @@ using System.Reflection;
 
 namespace UnityEngine
 {
-    public enum CameraClearFlags { Skybox = 1, SolidColor = 2, Depth = 3, Nothing = 4 }
-    [Flags] public enum DepthTextureMode { None = 0, Depth = 1, DepthNormals = 2 }
-    public enum RenderingPath { UsePlayerSettings = -1, Forward = 1, DeferredShading = 3 }
+    public enum CameraClearFlags { Nothing = 4 }
+    public enum DepthTextureMode { None }
+    public enum RenderingPath { Forward = 1 }
 
     public class Camera : Behaviour
     {
-        [SerializeField] float m_FieldOfView = 60;
-        [SerializeField] float m_OrthographicSize = 5;
-        [SerializeField] float m_NearClipPlane = 0.3f;
-        [SerializeField] float m_Depth;
-        [SerializeField] CameraClearFlags m_ClearFlags = CameraClearFlags.Skybox;
-        [SerializeField] Color m_BackgroundColor = new Color(0.192f, 0.302f, 0.475f, 0);
-        [SerializeField] int m_CullingMask = -1;
-        [SerializeField] RenderTexture m_TargetTexture;
-        [SerializeField] DepthTextureMode m_DepthTextureMode;
-        [SerializeField] RenderingPath m_RenderingPath = RenderingPath.UsePlayerSettings;
-        [SerializeField] bool m_AllowHDR = true;
-        [SerializeField] bool m_AllowMSAA = true;
-        [SerializeField] bool m_UseOcclusionCulling = true;
-        float m_Aspect;
+        public float fieldOfView = 60;
+        public float orthographicSize = 5;
+        public float nearClipPlane = 0.3f;
+        public CameraClearFlags clearFlags;
+        public Color backgroundColor;
+        public int cullingMask = -1;
+        public RenderTexture targetTexture;
+        public DepthTextureMode depthTextureMode;
+        public RenderingPath renderingPath;
+        public bool allowHDR, allowMSAA, useOcclusionCulling = true;
 
         static Camera() => GraphicsHost.Hook();
 
-        // The first enabled camera tagged "MainCamera" on an active object.
         public static Camera main => FindObjectsOfType<Camera>().FirstOrDefault(c => c.enabled && c.tag == "MainCamera");
-        // The camera being rendered, else null.
         public static Camera current { get; private set; }
 
-        public float fieldOfView { get => m_FieldOfView; set => m_FieldOfView = value; }
-        public float orthographicSize { get => m_OrthographicSize; set => m_OrthographicSize = value; }
-        public float nearClipPlane { get => m_NearClipPlane; set => m_NearClipPlane = value; }
-        public float depth { get => m_Depth; set => m_Depth = value; }
-        public CameraClearFlags clearFlags { get => m_ClearFlags; set => m_ClearFlags = value; }
-        public Color backgroundColor { get => m_BackgroundColor; set => m_BackgroundColor = value; }
-        public int cullingMask { get => m_CullingMask; set => m_CullingMask = value; }
-        public RenderTexture targetTexture { get => m_TargetTexture; set => m_TargetTexture = value; }
-        public DepthTextureMode depthTextureMode { get => m_DepthTextureMode; set => m_DepthTextureMode = value; }
-        public RenderingPath renderingPath { get => m_RenderingPath; set => m_RenderingPath = value; }
-        public bool allowHDR { get => m_AllowHDR; set => m_AllowHDR = value; }
-        public bool allowMSAA { get => m_AllowMSAA; set => m_AllowMSAA = value; }
-        public bool useOcclusionCulling { get => m_UseOcclusionCulling; set => m_UseOcclusionCulling = value; }
-        public int pixelWidth => m_TargetTexture ? m_TargetTexture.width : Screen.width;
-        public int pixelHeight => m_TargetTexture ? m_TargetTexture.height : Screen.height;
-        // Width over height of the target (texture or screen) unless set.
-        public float aspect { get => m_Aspect > 0 ? m_Aspect : (float)pixelWidth / pixelHeight; set => m_Aspect = value; }
+        int pixelWidth => targetTexture ? targetTexture.width : Screen.width;
+        int pixelHeight => targetTexture ? targetTexture.height : Screen.height;
+        public float aspect => (float)pixelWidth / pixelHeight;
 
         // A perspective ray from the near plane through a screen point in pixels (origin bottom left).
         public Ray ScreenPointToRay(Vector3 pos)
         {
-            float tan = Mathf.Tan(m_FieldOfView * 0.5f * Mathf.Deg2Rad);
+            float tan = Mathf.Tan(fieldOfView * 0.5f * Mathf.Deg2Rad);
             Vector3 dir = transform.rotation * new Vector3((pos.x / pixelWidth * 2 - 1) * tan * aspect, (pos.y / pixelHeight * 2 - 1) * tan, 1);
-            return new Ray(transform.position + dir * m_NearClipPlane, dir);
+            return new Ray(transform.position + dir * nearClipPlane, dir);
         }
 
         // Copies the other camera's settings, pose and layer, as Unity does.
         public void CopyFrom(Camera other)
         {
-            foreach (FieldInfo f in typeof(Camera).GetFields(BindingFlags.Instance | BindingFlags.NonPublic | BindingFlags.DeclaredOnly))
+            foreach (FieldInfo f in typeof(Camera).GetFields(BindingFlags.Instance | BindingFlags.Public | BindingFlags.DeclaredOnly))
                 f.SetValue(this, f.GetValue(other));
             transform.position = other.transform.position;
             transform.rotation = other.transform.rotation;
             gameObject.layer = other.gameObject.layer;
         }
 
-        // No renderer: sets current and hands a source image to the OnRenderImage of this object's enabled scripts.
+        // Hands a source image to the OnRenderImage of this object's enabled scripts.
         public void Render()
         {
             Camera previous = current;
             current = this;
-            try
-            {
-                RenderTexture source = RenderTexture.GetTemporary(pixelWidth, pixelHeight, 24);
-                foreach (MonoBehaviour mb in GetComponents<MonoBehaviour>())
-                    if (mb.enabled && mb.m_Started)
-                        mb.Send("OnRenderImage", source, m_TargetTexture);
-                RenderTexture.ReleaseTemporary(source);
-            }
-            finally
-            {
-                current = previous;
-            }
+            RenderTexture source = RenderTexture.GetTemporary(pixelWidth, pixelHeight, 24);
+            foreach (MonoBehaviour mb in GetComponents<MonoBehaviour>())
+                if (mb.enabled && mb.m_Started) mb.Send("OnRenderImage", source, targetTexture);
+            RenderTexture.ReleaseTemporary(source);
+            current = previous;
         }
 
         public void RenderWithShader(Shader shader, string replacementTag) { }
         public void SetTargetBuffers(RenderBuffer colorBuffer, RenderBuffer depthBuffer) { }
-
-        // Each frame every enabled camera on an active object renders, lowest depth first.
-        internal static void RenderAll()
-        {
-            foreach (Camera c in FindObjectsOfType<Camera>().Where(c => c.enabled).OrderBy(c => c.m_Depth))
-                if (c) c.Render();
-        }
     }
 
     public class Shader : Object
@@ -106,89 +72,43 @@ namespace UnityEngine
         static readonly Dictionary<string, int> s_Ids = new Dictionary<string, int>();
 
         // There are no shader files: every name gives one named Shader.
-        public static Shader Find(string name)
-        {
-            if (!s_Shaders.TryGetValue(name, out Shader s) || !s)
-                s_Shaders[name] = s = new Shader { name = name };
-            return s;
-        }
-
-        public static int PropertyToID(string name)
-        {
-            if (!s_Ids.TryGetValue(name, out int id))
-                s_Ids[name] = id = s_Ids.Count + 1;
-            return id;
-        }
+        public static Shader Find(string name) => s_Shaders.TryGetValue(name, out Shader s) && s ? s : s_Shaders[name] = new Shader { name = name };
+        public static int PropertyToID(string name) => s_Ids.TryGetValue(name, out int id) ? id : s_Ids[name] = s_Ids.Count + 1;
     }
 
     public class Material : Object
     {
         [SerializeField] Shader m_Shader;
-        [SerializeField] int m_RenderQueue = -1;
-        Dictionary<int, object> m_Properties;
+        public int renderQueue = 2000; // the shader's (Geometry) until set
+        Dictionary<int, object> m_Properties = new Dictionary<int, object>();
 
         public Material(Shader shader) { m_Shader = shader; }
 
-        public Material(Material source)
-        {
-            m_Shader = source.m_Shader;
-            m_RenderQueue = source.m_RenderQueue;
-            m_Properties = new Dictionary<int, object>(source.Properties);
-            name = source.name;
-        }
+        public Material(Material source) : this(source.m_Shader) => (renderQueue, m_Properties, name) = (source.renderQueue, new Dictionary<int, object>(source.m_Properties), source.name);
 
-        Dictionary<int, object> Properties => m_Properties ??= new Dictionary<int, object>();
+        public Texture mainTexture => m_Properties.TryGetValue(Shader.PropertyToID("_MainTex"), out object t) ? t as Texture : null;
 
-        public Shader shader { get => m_Shader; set => m_Shader = value; }
-        public int renderQueue { get => m_RenderQueue >= 0 ? m_RenderQueue : 2000; set => m_RenderQueue = value; }
-        public Color color { get => GetColor("_Color"); set => SetColor("_Color", value); }
-        public Texture mainTexture { get => GetTexture("_MainTex"); set => SetTexture("_MainTex", value); }
-
-        public void SetColor(string name, Color value) => SetColor(Shader.PropertyToID(name), value);
-        public void SetColor(int nameID, Color value) => Properties[nameID] = value;
-        public Color GetColor(string name) => GetColor(Shader.PropertyToID(name));
-        public Color GetColor(int nameID) => Get<Color>(nameID);
-        public void SetFloat(string name, float value) => SetFloat(Shader.PropertyToID(name), value);
-        public void SetFloat(int nameID, float value) => Properties[nameID] = value;
-        public float GetFloat(string name) => GetFloat(Shader.PropertyToID(name));
-        public float GetFloat(int nameID) => Get<float>(nameID);
-        public void SetTexture(string name, Texture value) => SetTexture(Shader.PropertyToID(name), value);
-        public void SetTexture(int nameID, Texture value) => Properties[nameID] = value;
-        public Texture GetTexture(string name) => GetTexture(Shader.PropertyToID(name));
-        public Texture GetTexture(int nameID) => Get<Texture>(nameID);
-        T Get<T>(int id) => Properties.TryGetValue(id, out object v) && v is T t ? t : default;
+        public void SetColor(string name, Color value) => m_Properties[Shader.PropertyToID(name)] = value;
+        public void SetFloat(int nameID, float value) => m_Properties[nameID] = value;
+        public void SetTexture(string name, Texture value) => m_Properties[Shader.PropertyToID(name)] = value;
     }
 
     public static class Graphics
     {
-        // No shaders run: the source's pixels are copied when it has some and the sizes match.
-        public static void Blit(Texture source, RenderTexture dest)
-        {
-            if (source && dest && source.m_Pixels != null && source.width == dest.width && source.height == dest.height)
-                dest.m_Pixels = (Color32[])source.m_Pixels.Clone();
-        }
-
-        public static void Blit(Texture source, RenderTexture dest, Material mat) => Blit(source, dest);
-        public static void Blit(Texture source, RenderTexture dest, Material mat, int pass) => Blit(source, dest);
+        // No shader runs: the destination's pixels stay as they are.
+        public static void Blit(Texture source, RenderTexture dest, Material mat = null, int pass = -1) { }
     }
 
     public class Renderer : Component
     {
-        [SerializeField] bool m_Enabled = true;
+        public bool enabled = true;
         [SerializeField] Material[] m_Materials = new Material[0];
         [NonSerialized] bool m_Instanced;
 
-        public bool enabled { get => m_Enabled; set => m_Enabled = value; }
+        public Material sharedMaterial { set => m_Materials = new[] { value }.Concat(m_Materials.Skip(1)).ToArray(); }
+        public Material[] sharedMaterials { set => m_Materials = (Material[])value.Clone(); }
 
-        public Material sharedMaterial
-        {
-            get => m_Materials.Length > 0 ? m_Materials[0] : null;
-            set { if (m_Materials.Length == 0) m_Materials = new Material[1]; m_Materials[0] = value; }
-        }
-
-        public Material[] sharedMaterials { get => (Material[])m_Materials.Clone(); set => m_Materials = (Material[])(value ?? new Material[0]).Clone(); }
-
-        // Like Unity, the first read gives this renderer its own copies of its materials (a default one when it has none).
+        // As Unity, the first read gives the renderer its own copies (a default material when it has none).
         public Material material { get => materials[0]; set { sharedMaterial = value; m_Instanced = true; } }
 
         public Material[] materials
@@ -196,47 +116,36 @@ namespace UnityEngine
             get
             {
                 if (m_Materials.Length == 0) m_Materials = new[] { new Material(Shader.Find("Standard")) { name = "Default-Material" } };
-                if (!m_Instanced)
-                    m_Materials = m_Materials.Select(m => m ? new Material(m) { name = m.name + " (Instance)" } : m).ToArray();
+                if (!m_Instanced) m_Materials = m_Materials.Select(m => m ? new Material(m) { name = m.name + " (Instance)" } : m).ToArray();
                 m_Instanced = true;
                 return (Material[])m_Materials.Clone();
             }
-            set { sharedMaterials = value; m_Instanced = true; }
         }
     }
 
     public class MeshRenderer : Renderer { }
 
-    public class SpriteRenderer : Renderer
-    {
-        [SerializeField] Sprite m_Sprite;
-        [SerializeField] Color m_Color = Color.white;
-
-        public Sprite sprite { get => m_Sprite; set => m_Sprite = value; }
-        public Color color { get => m_Color; set => m_Color = value; }
-    }
+    public class SpriteRenderer : Renderer { public Sprite sprite; }
 
     public static class QualitySettings
     {
         static QualitySettings() => GraphicsHost.Hook();
-        public static float shadowDistance { get; set; } = 150;
+        public static float shadowDistance = 150;
     }
 
-    // Nothing is drawn: each call is recorded in Drawn (kind "Cube", "WireCube", "Line", "Sphere"; b = size, end or (radius, 0, 0)).
+    // Nothing is drawn: each call is recorded in Drawn (kind "Cube", "WireCube", "Line"; b = size or end).
     public static class Gizmos
     {
         static Gizmos() => GraphicsHost.Hook();
 
         public static readonly List<(string kind, Vector3 a, Vector3 b, Color color)> Drawn = new List<(string, Vector3, Vector3, Color)>();
-        public static Color color { get; set; } = Color.white;
+        public static Color color = Color.white;
 
         public static void DrawCube(Vector3 center, Vector3 size) => Drawn.Add(("Cube", center, size, color));
         public static void DrawWireCube(Vector3 center, Vector3 size) => Drawn.Add(("WireCube", center, size, color));
         public static void DrawLine(Vector3 from, Vector3 to) => Drawn.Add(("Line", from, to, color));
-        public static void DrawSphere(Vector3 center, float radius) => Drawn.Add(("Sphere", center, new Vector3(radius, 0, 0), color));
     }
 
-    [Serializable]
     public struct GradientColorKey
     {
         public Color color;
@@ -244,39 +153,194 @@ namespace UnityEngine
         public GradientColorKey(Color col, float time) { color = col; this.time = time; }
     }
 
-    [Serializable]
     public struct GradientAlphaKey
     {
-        public float alpha;
-        public float time;
+        public float alpha, time;
         public GradientAlphaKey(float alpha, float time) { this.alpha = alpha; this.time = time; }
     }
 
-    [Serializable]
     public class Gradient
     {
-        [SerializeField] GradientColorKey[] m_ColorKeys = { new GradientColorKey(Color.white, 0), new GradientColorKey(Color.white, 1) };
-        [SerializeField] GradientAlphaKey[] m_AlphaKeys = { new GradientAlphaKey(1, 0), new GradientAlphaKey(1, 1) };
-
-        public GradientColorKey[] colorKeys { get => (GradientColorKey[])m_ColorKeys.Clone(); set => m_ColorKeys = value.OrderBy(k => k.time).ToArray(); }
-        public GradientAlphaKey[] alphaKeys { get => (GradientAlphaKey[])m_AlphaKeys.Clone(); set => m_AlphaKeys = value.OrderBy(k => k.time).ToArray(); }
+        public GradientColorKey[] colorKeys = { new GradientColorKey(Color.white, 0), new GradientColorKey(Color.white, 1) };
+        public GradientAlphaKey[] alphaKeys = { new GradientAlphaKey(1, 0), new GradientAlphaKey(1, 1) };
 
         // Colour and alpha each blended linearly between the keys around time, held beyond the ends.
         public Color Evaluate(float time)
         {
-            Color c = Blend(m_ColorKeys.Select(k => (k.time, k.color)).ToArray(), time, Color.white);
-            c.a = Blend(m_AlphaKeys.Select(k => (k.time, new Color(0, 0, 0, k.alpha))).ToArray(), time, Color.white).a;
+            Color c = Blend(colorKeys.Select(k => (k.time, k.color)).ToArray(), time);
+            c.a = Blend(alphaKeys.Select(k => (k.time, new Color(0, 0, 0, k.alpha))).ToArray(), time).a;
             return c;
         }
 
-        static Color Blend((float time, Color value)[] keys, float t, Color none)
+        static Color Blend((float time, Color value)[] k, float t)
         {
-            if (keys.Length == 0) return none;
-            if (t <= keys[0].time) return keys[0].value;
-            for (int i = 1; i < keys.Length; i++)
-                if (t <= keys[i].time)
-                    return Color.Lerp(keys[i - 1].value, keys[i].value, Mathf.InverseLerp(keys[i - 1].time, keys[i].time, t));
-            return keys[keys.Length - 1].value;
+            int i = Array.FindIndex(k, x => t <= x.time);
+            return i == 0 ? k[0].value : i < 0 ? k[k.Length - 1].value : Color.Lerp(k[i - 1].value, k[i].value, Mathf.InverseLerp(k[i - 1].time, k[i].time, t));
+        }
+    }
+
+    public enum TextureFormat { RGB24 = 3, ARGB32 = 5 }
+    public enum TextureWrapMode { Repeat, Clamp }
+    public enum RenderTextureFormat { Default = 7, R8 = 16 }
+    public struct RenderBuffer { }
+
+    public class Texture : Object
+    {
+        public TextureWrapMode wrapMode;
+        public int width { get; protected set; }
+        public int height { get; protected set; }
+    }
+
+    public class Texture2D : Texture
+    {
+        [SerializeField] Color32[] m_Pixels;
+
+        public Texture2D(int width, int height, TextureFormat textureFormat = TextureFormat.ARGB32, bool mipChain = true) =>
+            (this.width, this.height, m_Pixels) = (width, height, new Color32[width * height]);
+
+        public Color32[] GetPixels32() => (Color32[])m_Pixels.Clone();
+
+        public void SetPixels32(Color32[] colors) => m_Pixels = (Color32[])colors.Clone();
+
+        public void Apply() { }
+        // Nothing is ever drawn into a render texture, so reading one leaves the pixels as they are.
+        public void ReadPixels(Rect source, int destX, int destY) { }
+    }
+
+    public class RenderTexture : Texture
+    {
+        static RenderTexture() => GraphicsHost.Hook();
+
+        public RenderTexture(int width, int height, int depth, RenderTextureFormat format = RenderTextureFormat.Default) => (this.width, this.height) = (width, height);
+
+        public static RenderTexture active { get; set; }
+        public RenderBuffer colorBuffer => default;
+        public RenderBuffer depthBuffer => default;
+
+        // A released temporary texture is destroyed, not kept for reuse.
+        public static RenderTexture GetTemporary(int width, int height, int depthBuffer = 0, RenderTextureFormat format = RenderTextureFormat.Default) =>
+            new RenderTexture(width, height, depthBuffer, format) { name = "TempBuffer" };
+
+        public static void ReleaseTemporary(RenderTexture temp) => DestroyImmediate(temp);
+    }
+
+    public class Sprite : Object
+    {
+        public Texture2D texture { get; private set; }
+
+        public static Sprite Create(Texture2D texture, Rect rect, Vector2 pivot, float pixelsPerUnit = 100) => new Sprite { texture = texture };
+    }
+
+    public struct CombineInstance
+    {
+        public Mesh mesh;
+        public Matrix4x4 transform;
+    }
+
+    public class Mesh : Object
+    {
+        [SerializeField] Vector3[] m_Vertices = new Vector3[0];
+        [SerializeField] Vector3[] m_Normals = new Vector3[0];
+        [SerializeField] internal Bounds m_Bounds;
+
+        public Vector3[] vertices { get => (Vector3[])m_Vertices.Clone(); set => m_Vertices = (Vector3[])value.Clone(); }
+        public Vector3[] normals { get => (Vector3[])m_Normals.Clone(); set => m_Normals = (Vector3[])(value ?? new Vector3[0]).Clone(); }
+
+        public void RecalculateBounds()
+        {
+            var b = m_Vertices.Length == 0 ? new Bounds() : new Bounds(m_Vertices[0], Vector3.zero);
+            foreach (Vector3 v in m_Vertices) b.Encapsulate(v);
+            m_Bounds = b;
+        }
+
+        // Vertices go through their instance's matrix, normals through its inverse transpose (zero where a mesh has none).
+        public void CombineMeshes(CombineInstance[] combine)
+        {
+            var vs = new List<Vector3>();
+            var ns = new List<Vector3>();
+            bool anyNormals = combine.Any(c => c.mesh && c.mesh.m_Normals.Length > 0);
+            foreach (CombineInstance c in combine.Where(c => c.mesh))
+            {
+                Matrix4x4 m = c.transform, inv = m.inverse;
+                vs.AddRange(c.mesh.m_Vertices.Select(v => m.MultiplyPoint3x4(v)));
+                for (int i = 0; anyNormals && i < c.mesh.m_Vertices.Length; i++)
+                {
+                    Vector3 n = i < c.mesh.m_Normals.Length ? c.mesh.m_Normals[i] : Vector3.zero;
+                    ns.Add(new Vector3(Vector3.Dot(inv.Column(0), n), Vector3.Dot(inv.Column(1), n), Vector3.Dot(inv.Column(2), n)).normalized);
+                }
+            }
+            m_Vertices = vs.ToArray();
+            m_Normals = ns.ToArray();
+            RecalculateBounds();
+        }
+    }
+
+    public class MeshFilter : Component
+    {
+        public Mesh sharedMesh;
+        public Mesh mesh { set => sharedMesh = value; }
+    }
+
+    public class Collider : Component
+    {
+        public bool enabled = true;
+
+        internal virtual Bounds localBounds => new Bounds();
+
+        public Bounds bounds
+        {
+            get
+            {
+                Matrix4x4 m = transform.localToWorldMatrix;
+                Bounds l = localBounds, b = new Bounds(m.MultiplyPoint3x4(l.center), Vector3.zero);
+                for (int i = 0; i < 8; i++)
+                    b.Encapsulate(m.MultiplyPoint3x4(l.center + Vector3.Scale(l.extents, new Vector3(i & 1, i >> 1 & 1, i >> 2) * 2 - Vector3.one)));
+                return b;
+            }
+        }
+    }
+
+    public class BoxCollider : Collider
+    {
+        public Vector3 center;
+        public Vector3 size = Vector3.one;
+
+        internal override Bounds localBounds => new Bounds(center, size);
+    }
+
+    public class MeshCollider : Collider
+    {
+        public Mesh sharedMesh;
+
+        internal override Bounds localBounds => sharedMesh ? sharedMesh.m_Bounds : new Bounds();
+    }
+
+    public class Rigidbody : Component { }
+    public class Rigidbody2D : Component { }
+
+    public struct RaycastHit
+    {
+        public Collider collider { get; internal set; }
+    }
+
+    public static class Physics
+    {
+        // The nearest enabled BoxCollider, on an active object outside layer 2 (Ignore Raycast), that the ray enters.
+        public static bool Raycast(Ray ray, out RaycastHit hitInfo)
+        {
+            hitInfo = new RaycastHit();
+            float best = float.PositiveInfinity;
+            foreach (BoxCollider c in Object.FindObjectsOfType<BoxCollider>())
+            {
+                if (!c.enabled || c.gameObject.layer == 2) continue;
+                // In the box's own space the ray is o + t * d with the same t as in world space.
+                Matrix4x4 m = c.transform.worldToLocalMatrix;
+                float t = c.localBounds.Enter(m.MultiplyPoint3x4(ray.origin), m.MultiplyVector(ray.direction));
+                if (t < 0 || t > best) continue;
+                best = t;
+                hitInfo.collider = c;
+            }
+            return hitInfo.collider;
         }
     }
 }
