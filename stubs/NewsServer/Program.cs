@@ -27,7 +27,7 @@ static class Program
             var context = listener.GetContext();
             var request = context.Request;
             string body = new StreamReader(request.InputStream, Encoding.UTF8).ReadToEnd(), file = null, type = "application/json; charset=utf-8";
-            var match = Regex.Match(Regex.Replace(request.Url.AbsolutePath, "/+", "/"), @"^/(news|promo)/(imgs/([^/]+))?$");
+            var match = Regex.Match(request.Url.AbsolutePath, @"^/(news|promo)/(imgs/([^/]+))?$");
             string game = body.Split('&').Select(f => f.Split('=')).Where(f => f.Length == 2 && f[0] == "game")
                 .Select(f => Uri.UnescapeDataString(f[1].Replace('+', ' '))).FirstOrDefault() ?? "";
             if (match.Groups[3].Success)
