@@ -357,8 +357,8 @@ public class Part001aTests : GameTest
         Frames(1);
         UnityHost.PointerClick(Get<Button>(Object.FindObjectOfType<Dialog>(), "m_Left").gameObject);
         Assert.True(UnityHost.QuitRequested);
-        Frames(1);
         UnityHost.QuitRequested = false;
+        Frames(1);
         Set(q, "confirm", false);
         UnityHost.PointerClick(go);
         Assert.True(UnityHost.QuitRequested);

@@ -29,9 +29,10 @@ namespace UnityEngine
         // Build index = order of registration.
         public static void AddScene(string name, Action<Scene> build) => SceneManager.s_Build.Add((name, build));
 
+        // Steps frames until the count is reached or the game called Application.Quit.
         public static void Run(int frames, float delta = 1f / 60)
         {
-            for (int i = 0; i < frames; i++) Step(delta);
+            for (int i = 0; i < frames && !QuitRequested; i++) Step(delta);
         }
 
         // One frame, in Unity's order.
