@@ -20,7 +20,6 @@ namespace Mirotra.UI
         public event Action<int> onScreenChange;
 
         private int _currentScreen = -1;
-        public int CurrentScreen => _currentScreen;
 
         void Awake()
         {
