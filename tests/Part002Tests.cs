@@ -666,6 +666,8 @@ public class Part002Tests : GameTest
         UnityHost.PointerClick(items[0].gameObject);
         Frames(2);
         Assert.Equal("Tutorial_1", SceneManager.GetActiveScene().name);
+        var pack = UnityScenePackHelper.FindPack("Tutorial_2");
+        Assert.Equal((0, false, 3), (UnityScenePackHelper.GetIndex(pack), UnityScenePackHelper.GetNext(pack, out _), UnityScenePackHelper.GetLevelsGlobalIndex("Tutorial_2")));
     }
 
     [Fact]
