@@ -19,7 +19,7 @@ public class Part001aTests : GameTest
     [Serializable] public class Rating { public string url; }
     public class Saved { public int i; public float f; public bool b; public string s = "keep"; }
     public class Inner { public string s; }
-    public class Xd { public int n; public DayOfWeek e; public List<string> items = new List<string>(); public Inner inner = new Inner(); }
+    public class Xd { public int n; public DayOfWeek e; public Vector3 spawn; public int[] stars = new int[0]; public List<string> items = new List<string>(); public Inner inner = new Inner(); }
 
     public Part001aTests() => ResetNews();
 
@@ -91,14 +91,15 @@ public class Part001aTests : GameTest
     public void Job03_XMLHelper()
     {
         string saves = Saves();
-        XMLHelper.SaveToPath(new Xd { n = 4, e = DayOfWeek.Friday, items = { "a" }, inner = new Inner { s = "z" } }, "x.xml");
+        XMLHelper.SaveToPath(new Xd { n = 4, e = DayOfWeek.Friday, spawn = new Vector3(1.5f, -2, 8), stars = new[] { 3, 0, 2 }, items = { "a" }, inner = new Inner { s = "z" } }, "x.xml");
         Assert.DoesNotContain("<n>4", File.ReadAllText(Path.Combine(saves, "SAFE", "x.enc")));
         Assert.False(File.Exists(Path.Combine(saves, "x.xml")));
         var back = XMLHelper.LoadFromPath<Xd>("x.xml");
         Assert.Equal((4, "a", "z"), (back.n, back.items.Single(), back.inner.s));
         var deep = XMLHelper.LoadFromPathIntoThisObject(new Xd { items = { "old" } }, "x.xml");
         Assert.Equal(new[] { "old", "a" }, deep.items);
-        Assert.Equal((4, DayOfWeek.Friday, "z"), (deep.n, deep.e, deep.inner.s));
+        Assert.Equal((4, DayOfWeek.Friday, "z", new Vector3(1.5f, -2, 8)), (deep.n, deep.e, deep.inner.s, deep.spawn));
+        Assert.Equal(new[] { 3, 0, 2 }, deep.stars);
         Assert.Equal(new[] { "a" }, XMLHelper.LoadFromPathIntoThisObject(new Xd { items = { "old" } }, "x.xml", false).items);
         Assert.Null(XMLHelper.LoadFromPath<Xd>("none.xml"));
         Assert.Equal(3, XMLHelper.LoadFromPathIntoThisObject(new Xd { n = 3 }, "none.xml").n);

@@ -228,9 +228,10 @@ public class Part001bTests : GameTest
         void Look() => seen += Array.IndexOf(s, ui.sprite) + (x.activeSelf ? "+" : "-");
         Look();
         Input.touches.Add(new Touch()); Frames(); Look();
-        Input.touches.Clear(); Input.PressButton("Submit"); Frames(); Look();
+        Input.touches.Clear(); Input.PressKey(KeyCode.Escape); Input.PressButton("Cancel"); Frames(); Look();
+        Input.PressKey(KeyCode.JoystickButton0); Input.PressButton("Submit"); Frames(); Look();
         Input.SetMouseButton(0, true); Frames(); Look();
-        Assert.Equal("1-0+2+1-", seen);
+        Assert.Equal("1-0+1-2+1-", seen);
     }
 
     [Fact]
@@ -267,7 +268,8 @@ public class Part001bTests : GameTest
         void Esc() { Input.PressKey(KeyCode.Escape); Frames(); }
         var top = P(2); P(1);
         Esc(); top.SetActive(false); Esc();
-        var d = On(Add<MyDropdown>("d", true)); d.Show(); Esc(); d.Hide(); Esc();
+        var panel = new GameObject("panel"); var d = On(Add<MyDropdown>("d", true)); d.transform.SetParent(panel.transform);
+        d.Show(); Esc(); panel.SetActive(false); Esc();
         Assert.Equal("211", s);
     }
 

@@ -1,4 +1,5 @@
 // Tests of the 002_Mirotra jobs (48-74) and the rules they rest on, run through the game's code on the stand-in host.
+using System.IO;
 using System.Linq;
 using System.Net;
 using Cinemachine;
@@ -73,14 +74,14 @@ public class Part002Tests : GameTest
         var go = Make("Cudlr");
         Set(go.AddComponent<CUDLR.Server>(), "Port", port);
         go.SetActive(true);
-        var mark = new GameObject("InMain");
         void Type(string c)
         {
             using (var w = new WebClient { Proxy = null }) w.DownloadString($"http://127.0.0.1:{port}/console/run?command={System.Uri.EscapeDataString(c)}");
             Frames(5);
         }
+        Type("levels load B");
         Type("gameplay frombegin");
-        Assert.False(mark);
+        Assert.Equal("Main", SceneManager.GetActiveScene().name);
         Type("levels load A B");
         Assert.Equal(new[] { "A", "B" }, Enumerable.Range(0, SceneManager.sceneCount).Select(i => SceneManager.GetSceneAt(i).name));
         Type("screen setResolution 800 600 1");
@@ -195,21 +196,21 @@ public class Part002Tests : GameTest
         Assert.Equal(key.Exponent, e);
     }
 
-    class Machine : StateMachineBehaviour<int>
+    class Machine : StateMachineBehaviour<object>
     {
         public string log = "";
-        public void Go(int s) => State = s;
-        protected override void OnStateChanged(int a, int b) => log += a + ">" + b + " ";
+        public void Go(object s) => State = s;
+        protected override void OnStateChanged(object a, object b) => log += a + ">" + b + " ";
     }
 
     [Fact]
     public void Job55_StateMachineBehaviour()
     {
         var m = Make("M").AddComponent<Machine>();
-        m.Go(1);
-        m.Go(1);
-        m.Go(2);
-        Assert.Equal(("0>1 1>2 ", 1, 2), (m.log, m.PreviousState, m.State));
+        m.Go("a");
+        m.Go("a");
+        m.Go("b");
+        Assert.Equal((">a a>b ", "a", "b"), (m.log, m.PreviousState, m.State));
     }
 
     class IntEvent : UnityEngine.Events.UnityEvent<int> { }
@@ -495,14 +496,15 @@ public class Part002Tests : GameTest
         var go = Make("Ball");
         var tb = go.AddComponent<Trackball>();
         tb.center = Make("Centre").transform;
+        tb.center.position = new Vector3(0, 0, 5);
         Wire(tb, "_distance", new Vector2(5, 10), "_radius", 0.5f);
         go.SetActive(true);
         Frames();
-        Assert.Equal(new Vector3(0, 0, -7.5f), go.transform.position);
+        Assert.Equal(new Vector3(0, 0, -2.5f), go.transform.position);
         Input.touches.Add(Finger(0, 740, 40, 10));
         Input.touches.Add(Finger(1, 540, -40, 10));
         Frames();
-        var p = go.transform.position;
+        var p = go.transform.position - tb.center.position;
         Assert.Equal(7.1875f, p.magnitude, 3); // pinch: radius 0.5 - 80 / 1280
         Assert.Equal(-0.112f, p.y, 2); // the fingers' rise turns the camera about the centre
         Assert.Equal(1f, Vector3.Dot(go.transform.forward, -p.normalized), 3);
@@ -538,9 +540,8 @@ public class Part002Tests : GameTest
     [Fact]
     public void Job68_Turnable()
     {
-        var go = Make("Turn");
+        var go = Make("Turn", new GameObject("Base"));
         var t = go.AddComponent<Turnable>();
-        Set(t, "m_Pivot", Make("Pivot").transform);
         go.SetActive(true);
         UnityHost.BeginDrag(go, Hit(Vector3.right));
         UnityHost.Drag(go, Hit(Vector3.forward));
@@ -668,6 +669,26 @@ public class Part002Tests : GameTest
         Assert.Equal("Tutorial_1", SceneManager.GetActiveScene().name);
         var pack = UnityScenePackHelper.FindPack("Tutorial_2");
         Assert.Equal((0, false, 3), (UnityScenePackHelper.GetIndex(pack), UnityScenePackHelper.GetNext(pack, out _), UnityScenePackHelper.GetLevelsGlobalIndex("Tutorial_2")));
+    }
+
+    [Fact]
+    public void Rules_PackOrderAndEmptyPack()
+    {
+        string old = UnityHost.ResourcesPath, dir = Directory.CreateDirectory(Path.Combine(Application.persistentDataPath, "Res", "Packs")).FullName;
+        File.WriteAllText(Path.Combine(dir, "A.asset.json"), "{\"type\": \"Mirotra.UnityScenePack\", \"m_Order\": 1, \"m_Levels\": [{\"m_Name\": \"X\"}]}");
+        File.WriteAllText(Path.Combine(dir, "B.asset.json"), "{\"type\": \"Mirotra.UnityScenePack\", \"m_Order\": -2147483648, \"m_Levels\": []}");
+        UnityHost.ResourcesPath = Path.GetDirectoryName(dir);
+        try
+        {
+            Assert.Empty(PackView("", out var sr));
+            Assert.Equal(new[] { "B", "A" }, UnityScenePackHelper.ListPackages().Select(p => p.name));
+            Assert.Contains((sr.content, false), UnityHost.LayoutRebuilds); // the empty pack's build ran to its end
+        }
+        finally
+        {
+            UnityHost.ResourcesPath = old;
+            Call(typeof(UnityScenePackHelper), "Init");
+        }
     }
 
     [Fact]

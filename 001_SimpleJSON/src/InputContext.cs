@@ -39,8 +39,11 @@ public class InputContext
 
         static bool JoystickButtonDown()
         {
-            // Unity's default Submit and Cancel buttons include the pad's first two buttons.
-            return Input.GetButtonDown("Submit") || Input.GetButtonDown("Cancel");
+            // The pad's own buttons: Submit and Cancel also answer to Return, Enter, Space and Escape.
+            for (var key = KeyCode.JoystickButton0; key <= KeyCode.JoystickButton19; key++)
+                if (Input.GetKeyDown(key))
+                    return true;
+            return false;
         }
     }
 

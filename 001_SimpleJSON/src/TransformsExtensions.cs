@@ -32,12 +32,9 @@ public static class TransformsExtensions
 		{
 			UnityEngine.Object.DestroyImmediate(list.GetChild(0).gameObject);
 		}
-		// Needs at least one child to clone; a length of zero removes all children and then
-		// GetChild(0) throws.
-		Transform original = list.GetChild(0);
 		while (length > list.childCount)
 		{
-			Transform t = (UnityEngine.Object.Instantiate(original) as Transform);
+			Transform t = (UnityEngine.Object.Instantiate(list.GetChild(0)) as Transform);
 			t.transform.SetParent(list, false);
 		}
 		// Rebuilds the layout now so sizes are correct in the same frame.

@@ -132,8 +132,8 @@ public static class XMLHelper
         {
             Type t = item.FieldType;
 
-            // Primitives, strings and enums are assigned directly.
-            if (t.IsPrimitive || t == typeof(string) || t.IsEnum)
+            // Value types, strings and arrays are assigned directly.
+            if (t.IsValueType || t == typeof(string) || t.IsArray)
             {
                 item.SetValue(destination, item.GetValue(source));
                 continue;

@@ -20,9 +20,8 @@ public abstract class StateMachineBehaviour<T> : SimpleBehaviour {
 		}
 
 		protected set {
-			// Setting the same value does nothing; with a reference type T, a null current state
-			// throws here.
-			if (!m_State.Equals(value)) {
+			// Setting the same value does nothing.
+			if (!Equals(m_State, value)) {
 				m_PreviousState = m_State;
 				m_State = value;
 				OnStateChanged(m_PreviousState, m_State);

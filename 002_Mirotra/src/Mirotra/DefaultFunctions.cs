@@ -54,8 +54,7 @@ namespace Mirotra {
 		[CUDLR.Command("gameplay frombegin", "loads the intro level")]
 		public static void GameplayFromBegin() {
 
-			// SceneManager.GetSceneByBuildIndex only returns a valid scene for a loaded one.
-			Transition.ChangeTo(SceneManager.GetSceneByBuildIndex(0));
+			Transition.ChangeTo(System.IO.Path.GetFileNameWithoutExtension(SceneUtility.GetScenePathByBuildIndex(0)));
 		}
 	}
 }

@@ -18,12 +18,12 @@ public class Trackball : MonoBehaviour {
 	/// <summary>
 	/// _radius is kept in 0..1 by Update, so the distance lies between _distance.x and _distance.y.
 	/// </summary>
-	Vector3 position { get { return Vector3.back * Mathf.Lerp(_distance.x, _distance.y, _radius) + center.position; } }
+	Vector3 position { get { return Vector3.back * Mathf.Lerp(_distance.x, _distance.y, _radius); } }
 
 	void Start() {
 		_transform = transform;
 		_rotation = _transform.localRotation;
-		_transform.position = _rotation * position;
+		_transform.position = _rotation * position + center.position;
 	}
 
 	void Update() {
@@ -58,7 +58,7 @@ public class Trackball : MonoBehaviour {
 				float Distance = Mathf.Clamp((sample.magnitude - last.magnitude) / Screen.width, -1.0f, 1.0f);
 				_radius = Mathf.Clamp01(_radius + Distance);
 
-				_transform.position = _rotation * position;
+				_transform.position = _rotation * position + center.position;
 				_transform.LookAt(center, _rotation * Vector3.up);
 			}
 		}

@@ -19,9 +19,9 @@ namespace Mirotra
         protected int pointer = NoPointer;
 
         /// <summary>
-        /// The space the drag is read in; this transform when none is set.
+        /// The space the drag is read in; when none is set, the parent, the space Angle turns in.
         /// </summary>
-        protected Transform pivot => m_Pivot ? m_Pivot : transform;
+        protected Transform pivot => m_Pivot ? m_Pivot : transform.parent;
 
         /// <summary>
         /// Degrees about m_Axis; setting it sets the local rotation.

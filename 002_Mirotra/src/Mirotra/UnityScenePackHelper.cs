@@ -85,9 +85,6 @@ namespace Mirotra
             return item == null ? -1 : item.SceneNumber;
         }
 
-        /// <summary>
-        /// Subtraction can overflow for Order values far apart in sign.
-        /// </summary>
-        private static int PackageComparator(UnityScenePack a, UnityScenePack b) => a.Order - b.Order;
+        private static int PackageComparator(UnityScenePack a, UnityScenePack b) => a.Order.CompareTo(b.Order);
     }
 }

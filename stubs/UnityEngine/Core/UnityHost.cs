@@ -162,7 +162,7 @@ namespace UnityEngine
         public Vector2 position, deltaPosition;
     }
 
-    public enum KeyCode { None = 0, Escape = 27, Space = 32 }
+    public enum KeyCode { None = 0, Escape = 27, Space = 32, JoystickButton0 = 330, JoystickButton19 = 349 }
 
     // Host: PressKey/PressButton are down for the next frame only; SetMouseButton holds a button.
     public static class Input
@@ -353,6 +353,13 @@ namespace UnityEngine.SceneManagement
             s_Build.Add(("Main", null));
             s_Loaded.Add(s_Active = new SceneData { name = "Main", buildIndex = 0 });
         }
+    }
+
+    // Scenes have no files here: a build scene's path is made from its name; "" past the build list, as in Unity.
+    public static class SceneUtility
+    {
+        public static string GetScenePathByBuildIndex(int buildIndex) =>
+            buildIndex >= 0 && buildIndex < SceneManager.s_Build.Count ? "Assets/Scenes/" + SceneManager.s_Build[buildIndex].name + ".unity" : "";
     }
 }
 

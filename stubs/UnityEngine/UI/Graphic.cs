@@ -97,6 +97,9 @@ namespace UnityEngine.UI
                 m_List = CreateDropdownList(null);
         }
 
+        // As Unity: disabling destroys the shown list.
+        void OnDisable() => Hide();
+
         public void Hide()
         {
             if (m_List)
