@@ -1,7 +1,10 @@
-// Keeps an object selected for keyboard and pad navigation: at start, and when input comes with nothing selected.
 using UnityEngine;
 using UnityEngine.EventSystems;
 
+/// <summary>
+/// Keeps an object selected for keyboard and pad navigation: at start, and when input comes with
+/// nothing selected.
+/// </summary>
 public class HighlightOnInput : MonoBehaviour
 {
     public GameObject highlight;

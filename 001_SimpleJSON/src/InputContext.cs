@@ -1,6 +1,9 @@
-// Tells which kind of input the player is using (joystick, keyboard and mouse, or touch), watched every frame.
 using UnityEngine;
 
+/// <summary>
+/// Tells which kind of input the player is using (joystick, keyboard and mouse, or touch), watched
+/// every frame.
+/// </summary>
 public class InputContext
 {
     /// <summary>

@@ -1,6 +1,8 @@
-// Base of the components that show something different for joystick, keyboard or touch input.
 using UnityEngine;
 
+/// <summary>
+/// Base of the components that show something different for joystick, keyboard or touch input.
+/// </summary>
 public abstract class InputContextSwapBase : MonoBehaviour
 {
     /// <summary>

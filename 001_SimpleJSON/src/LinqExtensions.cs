@@ -52,10 +52,10 @@ public static class LinqExtensions
 	}
 
 	/// <summary>
-	/// A random element by UnityEngine.Random; default for an empty array.
+	/// A random element by UnityEngine.Random.
 	/// </summary>
 	public static T RandomElement<T>(this T[] array)
 	{
-		return array.Length == 0 ? default(T) : array[UnityEngine.Random.Range(0, array.Length)];
+		return array[UnityEngine.Random.Range(0, array.Length)];
 	}
 }

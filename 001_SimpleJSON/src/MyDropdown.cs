@@ -1,8 +1,10 @@
-// A Dropdown that tells whether any dropdown list is showing, so other input can leave it the keys.
 using System.Collections.Generic;
 using UnityEngine;
 using UnityEngine.UI;
 
+/// <summary>
+/// A Dropdown that tells whether any dropdown list is showing, so other input can leave it the keys.
+/// </summary>
 public class MyDropdown : Dropdown
 {
     static readonly HashSet<MyDropdown> opened = new HashSet<MyDropdown>();

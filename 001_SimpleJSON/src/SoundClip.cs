@@ -1,9 +1,11 @@
-// A sound with its mixer group and volume, played at a point through a temporary AudioSource.
 using System;
 using System.Collections;
 using UnityEngine;
 using UnityEngine.Audio;
 
+/// <summary>
+/// A sound with its mixer group and volume, played at a point through a temporary AudioSource.
+/// </summary>
 [Serializable]
 public class SoundClip
 {

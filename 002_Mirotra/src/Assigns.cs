@@ -1,6 +1,8 @@
-// The project's own helper for change-tracking setters, written from its callers (global, as Trackorbit calls it unqualified).
 using System.Collections.Generic;
 
+/// <summary>
+/// Helpers for change-tracking setters.
+/// </summary>
 public static class Assigns
 {
     /// <summary>

@@ -1,4 +1,3 @@
-// The project's localization table: the texts of one language, read from Resources/Localization.
 using System.Collections.Generic;
 using SimpleJSON;
 using UnityEngine;

@@ -1,9 +1,11 @@
-// A key into the localization table that reads as the text of the loaded language.
 using System;
 using UnityEngine;
 
 namespace Locate
 {
+    /// <summary>
+    /// A key into the localization table that reads as the text of the loaded language.
+    /// </summary>
     [Serializable]
     public class LocalizedString
     {

@@ -39,7 +39,6 @@ namespace Mirotra {
 			foreach (UnityScenePack pack in UnityScenePackHelper.ListPackages()) {
 				foreach (UnityScene level in pack.Levels) {
 					LevelData _level = LevelDataHelper.GetLevelDataByName(level.Name);
-					// Throws if a scene in a pack has no LevelData by that name.
 					_level.unlocked = true;
 				}
 			}

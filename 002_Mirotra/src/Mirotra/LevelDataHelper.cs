@@ -1,4 +1,3 @@
-// The Mirotra game's saved level progress, project classes missing from the repo, written from their callers.
 using System;
 using System.Collections.Generic;
 
@@ -23,6 +22,9 @@ namespace Mirotra
         public string checkpoint = "";
     }
 
+    /// <summary>
+    /// The saved level progress.
+    /// </summary>
     public static class LevelDataHelper
     {
         private const string SavePath = "levels.xml";
@@ -32,7 +34,17 @@ namespace Mirotra
         /// <summary>
         /// Read once from the saves folder; an empty save when there is none.
         /// </summary>
-        private static LevelSave Progress => _save ??= XMLHelper.LoadFromPath<LevelSave>(SavePath) ?? new LevelSave();
+        private static LevelSave Progress
+        {
+            get
+            {
+                if (_save == null)
+                {
+                    _save = XMLHelper.LoadFromPath<LevelSave>(SavePath) ?? new LevelSave();
+                }
+                return _save;
+            }
+        }
 
         /// <summary>
         /// That level's entry; a locked one is added when the save has none.

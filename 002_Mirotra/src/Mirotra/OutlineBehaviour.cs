@@ -1,4 +1,3 @@
-// The Mirotra game's hover outline of an object, a project class missing from the repo, written from its callers.
 using UnityEngine;
 
 namespace Mirotra

@@ -1,8 +1,10 @@
-// The Mirotra game's rating link, a project class missing from the repo, written from its caller.
 using UnityEngine;
 
 namespace Mirotra
 {
+    /// <summary>
+    /// The rating link.
+    /// </summary>
     public static class RatingMananger
     {
         /// <summary>

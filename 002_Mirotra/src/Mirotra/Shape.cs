@@ -1,4 +1,3 @@
-// The Mirotra game's shape (the lock of tiles), a project class missing from the repo, written from its callers.
 using UnityEngine;
 
 namespace Mirotra

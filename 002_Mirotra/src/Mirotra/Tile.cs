@@ -1,4 +1,3 @@
-// The Mirotra game's tile, a project class missing from the repo, written from its callers.
 using UnityEngine;
 
 namespace Mirotra

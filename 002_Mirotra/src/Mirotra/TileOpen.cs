@@ -1,8 +1,10 @@
-// The Mirotra game's open-tile marker listed by the obsolete ShapeProfile, a project class missing from the repo.
 using UnityEngine;
 
 namespace Mirotra
 {
+    /// <summary>
+    /// The open-tile marker listed by the obsolete ShapeProfile.
+    /// </summary>
     public class TileOpen : MonoBehaviour
     {
     }

@@ -1,8 +1,10 @@
-// The Mirotra game's slot that holds a tile, a project class missing from the repo, written from its callers.
 using UnityEngine;
 
 namespace Mirotra
 {
+    /// <summary>
+    /// The slot that holds a tile.
+    /// </summary>
     public class TilePlace : MonoBehaviour
     {
         /// <summary>

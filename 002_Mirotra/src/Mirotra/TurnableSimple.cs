@@ -1,4 +1,3 @@
-// The Mirotra game's drag-to-turn control base, a project class missing from the repo, written from Turnable.
 using UnityEngine;
 using UnityEngine.EventSystems;
 

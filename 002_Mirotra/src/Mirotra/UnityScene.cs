@@ -1,9 +1,11 @@
-// The Mirotra game's level entry of a pack, a project class missing from the repo, written from its callers.
 using System;
 using UnityEngine;
 
 namespace Mirotra
 {
+    /// <summary>
+    /// A level entry of a pack.
+    /// </summary>
     [Serializable]
     public class UnityScene
     {

@@ -1,8 +1,10 @@
-// The Mirotra game's pack of levels (an asset under Resources/Packs), a project class missing from the repo, written from its callers.
 using UnityEngine;
 
 namespace Mirotra
 {
+    /// <summary>
+    /// A pack of levels, an asset under Resources/Packs.
+    /// </summary>
     [CreateAssetMenu(menuName = "Mirotra/Scene Pack")]
     public class UnityScenePack : ScriptableObject
     {

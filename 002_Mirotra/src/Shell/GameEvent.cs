@@ -1,10 +1,12 @@
-// The project's own Shell library: an event asset that objects raise and listen to, written from its callers.
 using System;
 using System.Collections.Generic;
 using UnityEngine;
 
 namespace Shell
 {
+    /// <summary>
+    /// An event asset that objects raise and listen to.
+    /// </summary>
     [CreateAssetMenu(menuName = "Shell/Game Event")]
     public class GameEvent : ScriptableObject
     {

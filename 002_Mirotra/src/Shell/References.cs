@@ -1,9 +1,11 @@
-// The project's own Shell library: serialized values the inspector sets, written from their callers.
 using System;
 using UnityEngine;
 
 namespace Shell
 {
+    /// <summary>
+    /// A float value the inspector sets.
+    /// </summary>
     [Serializable]
     public class FloatReference
     {
@@ -17,6 +19,9 @@ namespace Shell
         public static implicit operator float(FloatReference reference) => reference.m_Value;
     }
 
+    /// <summary>
+    /// A bool value the inspector sets.
+    /// </summary>
     [Serializable]
     public class BoolReference
     {
@@ -25,11 +30,12 @@ namespace Shell
         public BoolReference() { }
         public BoolReference(bool value) { m_Value = value; }
 
-        public bool Value => m_Value;
-
         public static implicit operator bool(BoolReference reference) => reference.m_Value;
     }
 
+    /// <summary>
+    /// An int value the inspector sets.
+    /// </summary>
     [Serializable]
     public class IntegerReference
     {

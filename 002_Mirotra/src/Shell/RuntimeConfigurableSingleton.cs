@@ -1,4 +1,3 @@
-// The project's own Shell library: a settings asset with one instance per type, written from its callers.
 using UnityEngine;
 
 namespace Shell

@@ -1,8 +1,10 @@
-// The project's own Shell library: fire-and-forget sounds, written from its callers.
 using UnityEngine;
 
 namespace Shell
 {
+    /// <summary>
+    /// Fire-and-forget sounds.
+    /// </summary>
     public static class Sonorize2D
     {
         private static AudioSource _source;

@@ -417,7 +417,6 @@ namespace UnityEngine
 
         internal Transform() { }
 
-        public Vector3 localEulerAngles { get => localRotation.eulerAngles; set => localRotation = Quaternion.Euler(value); }
         public Vector3 position { get => m_Parent?.TransformPoint(localPosition) ?? localPosition; set => localPosition = m_Parent?.InverseTransformPoint(value) ?? value; }
 
         public Quaternion rotation

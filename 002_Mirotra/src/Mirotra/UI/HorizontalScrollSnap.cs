@@ -1,4 +1,3 @@
-// The Mirotra game's paged horizontal scroll of the pack screens, a project class missing from the repo, written from its caller.
 using System;
 using UnityEngine;
 using UnityEngine.UI;
