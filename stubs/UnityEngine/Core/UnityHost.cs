@@ -162,7 +162,14 @@ namespace UnityEngine
         public Vector2 position, deltaPosition;
     }
 
-    public enum KeyCode { None = 0, Escape = 27, Space = 32, JoystickButton0 = 330, JoystickButton19 = 349 }
+    public enum KeyCode
+    {
+        None = 0, Escape = 27, Space = 32,
+        JoystickButton0 = 330, JoystickButton1, JoystickButton2, JoystickButton3, JoystickButton4, JoystickButton5,
+        JoystickButton6, JoystickButton7, JoystickButton8, JoystickButton9, JoystickButton10, JoystickButton11,
+        JoystickButton12, JoystickButton13, JoystickButton14, JoystickButton15, JoystickButton16, JoystickButton17,
+        JoystickButton18, JoystickButton19
+    }
 
     // Host: PressKey/PressButton are down for the next frame only; SetMouseButton holds a button.
     public static class Input
