@@ -100,6 +100,7 @@ public class Part001aTests : GameTest
         Assert.Equal(new[] { "old", "a" }, deep.items);
         Assert.Equal((4, DayOfWeek.Friday, "z", new Vector3(1.5f, -2, 8)), (deep.n, deep.e, deep.inner.s, deep.spawn));
         Assert.Equal(new[] { 3, 0, 2 }, deep.stars);
+        Assert.Equal("z", XMLHelper.LoadFromPathIntoThisObject(new Xd { inner = null }, "x.xml").inner.s);
         Assert.Equal(new[] { "a" }, XMLHelper.LoadFromPathIntoThisObject(new Xd { items = { "old" } }, "x.xml", false).items);
         Assert.Null(XMLHelper.LoadFromPath<Xd>("none.xml"));
         Assert.Equal(3, XMLHelper.LoadFromPathIntoThisObject(new Xd { n = 3 }, "none.xml").n);
@@ -313,7 +314,7 @@ public class Part001aTests : GameTest
         Frames(1);
         Assert.Equal(new[] { "T", "B", "R", "L" }, d.GetComponentsInChildren<TMP_Text>(true).Select(x => x.text));
         Assert.Equal(0, Get<Button>(d, "m_Right").transform.GetSiblingIndex());
-        Assert.False(Get<GameObject>(d, "m_Titlebar").activeSelf || Get<TMP_Text>(d, "m_RightText").gameObject.activeSelf);
+        Assert.False(Get<GameObject>(d, "m_Titlebar").activeSelf || Get<Button>(d, "m_Right").gameObject.activeSelf);
         UnityHost.PointerClick(Get<Button>(d, "m_Left").gameObject);
         Frames(1);
         Assert.Equal(true, result);

@@ -4,8 +4,8 @@ using UnityEngine;
 using UnityEngine.UI;
 
 /// <summary>
-/// Rebuilds this RectTransform's layout once on each enable, after an optional wait measured in
-/// frames.
+/// Rebuilds this RectTransform's layout once on each enable while the on-enable option is set, after
+/// an optional wait measured in frames.
 /// </summary>
 public class AutoRebuildLayout : MonoBehaviour
 {
@@ -15,7 +15,8 @@ public class AutoRebuildLayout : MonoBehaviour
 
     private void OnEnable()
     {
-        StartCoroutine(DelayedRebuild());
+        if (m_OnEnable)
+            StartCoroutine(DelayedRebuild());
     }
           
     private IEnumerator DelayedRebuild()

@@ -68,21 +68,21 @@ public static class Config
     {
         var node = FindNode(propPath);
 
-        return JsonUtility.FromJson<T>(node.Value);
+        return node == null ? default(T) : JsonUtility.FromJson<T>(node.Value);
     }
 
     public static int LookInt(string propPath)
     {
         var node = FindNode(propPath);
 
-        return node.AsInt;
+        return node == null ? 0 : node.AsInt;
     }
 
     public static float LookFloat(string propPath)
     {
         var node = FindNode(propPath);
 
-        return node.AsFloat;
+        return node == null ? 0f : node.AsFloat;
     }
 
     public static float LookFloat(string propPath, float defaultValueIfCantFind)
@@ -99,14 +99,14 @@ public static class Config
     {
         var node = FindNode(propPath);
 
-        return node.Value;
+        return node == null ? null : node.Value;
     }
 
     public static bool LookBool(string propPath)
     {
         var node = FindNode(propPath);
 
-        return node.AsBool;
+        return node == null ? false : node.AsBool;
     }
 
     public static bool LookBool(string propPath, bool defaultValueIfCantFind)

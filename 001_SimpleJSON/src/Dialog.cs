@@ -101,10 +101,10 @@ public class Dialog : MonoBehaviour
 
     public Dialog SetRightActive(bool active)
     {
-        if (m_RightText)
+        if (m_Right)
         {
-            m_RightText.gameObject.SetActive(active);
-            LayoutRebuilder.MarkLayoutForRebuild(m_RightText.transform as RectTransform);
+            m_Right.gameObject.SetActive(active);
+            LayoutRebuilder.MarkLayoutForRebuild(m_Right.transform as RectTransform);
         }
 
         return this;

@@ -28,7 +28,7 @@ public static class JSONHelper
             {
                 case TypeCode.Int16:
                 case TypeCode.Int32:
-                    field.SetValue(obj, item.AsInt);
+                    field.SetValue(obj, Convert.ChangeType(item.AsInt, field.FieldType));
                     break;
                 case TypeCode.Single:
                     field.SetValue(obj, item.AsFloat);

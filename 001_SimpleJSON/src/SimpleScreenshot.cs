@@ -59,6 +59,9 @@ public class SimpleScreenshot : MonoBehaviour
             RenderTexture rt = new RenderTexture(width, height, 24);
 
             m_Camera.targetTexture = rt;
+            // The previous shot belongs to this component, so it is destroyed before it is replaced.
+            if (Shot)
+                Destroy(Shot);
             Shot = new Texture2D(width, height, TextureFormat.RGB24, false);
             m_Camera.Render();
 

@@ -54,9 +54,9 @@ public static class XMLHelper
             // The fallback file is read as plain XML with no decryption.
             XmlSerializer serializer2 = extraTypes == null ? new XmlSerializer(typeof(T)) : new XmlSerializer(typeof(T), extraTypes);
 
-            FileStream stream2 = new FileStream(path, FileMode.Open);
-            T newData1 = serializer2.Deserialize(stream2) as T;
-            stream2.Close();
+            T newData1;
+            using (FileStream stream2 = new FileStream(path, FileMode.Open))
+                newData1 = serializer2.Deserialize(stream2) as T;
 
             return newData1;
                 
@@ -82,6 +82,7 @@ public static class XMLHelper
         }
         catch (Exception e)
         {
+            stream.Close();
             Debug.LogError("Error decrypting " + path);
             Debug.LogException(e);
 
@@ -139,6 +140,15 @@ public static class XMLHelper
                 continue;
             }
 
+            // A null loaded value has nothing to copy, and a null target takes the loaded value.
+            if (item.GetValue(source) == null)
+                continue;
+            if (item.GetValue(destination) == null)
+            {
+                item.SetValue(destination, item.GetValue(source));
+                continue;
+            }
+
             if (t.IsGenericType && t.GetGenericTypeDefinition() == typeof(System.Collections.Generic.List<>))
             {
                 var source_list = (item.GetValue(source) as IList);
@@ -150,8 +160,7 @@ public static class XMLHelper
                 continue;
             }
 
-            // Recursion needs both source and destination values to be non-null objects of the
-            // field's type.
+            // Both values are non-null objects of the field's type here.
             DeepCopy(item.FieldType, item.GetValue(source), item.GetValue(destination));
         }
     }
