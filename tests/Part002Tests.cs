@@ -160,7 +160,7 @@ public class Part002Tests : GameTest
         Assert.Equal(new Vector3(1, 2, 3), go.transform.localPosition);
     }
 
-    class Ident : IdentifiableBehaviour { }
+    class Ident : IdentifiableBehaviour { public T GetOrAdd<T>(GameObject g) where T : Component => GetOrAddComponent<T>(g); }
 
     [Fact]
     public void Job53_IdentifiableAndSimpleBehaviour()
@@ -179,6 +179,9 @@ public class Part002Tests : GameTest
         Assert.Same(an, id.animator);
         Object.DestroyImmediate(an);
         Assert.Same(go.AddComponent<Animator>(), id.animator);
+        var other = new GameObject();
+        Assert.Same(other, id.GetOrAdd<Animator>(other).gameObject);
+        Assert.Same(other.GetComponent<Animator>(), id.GetOrAdd<Animator>(other));
     }
 
     static byte[] Der(byte tag, params byte[][] parts) => new[] { tag, (byte)parts.Sum(p => p.Length) }.Concat(parts.SelectMany(p => p)).ToArray();
@@ -214,7 +217,7 @@ public class Part002Tests : GameTest
     }
 
     class IntEvent : UnityEngine.Events.UnityEvent<int> { }
-    class Rec : MonoBehaviour { public string log = ""; public void Take(int v) => log += "P" + v; }
+    class Rec : MonoBehaviour { public string log = ""; public void Take(int v) => log += "P" + v; public void Ping() => log += "N"; }
 
     [Fact]
     public void Job56_InvokeOverride()
@@ -223,9 +226,10 @@ public class Part002Tests : GameTest
         var e = new IntEvent();
         e.AddListener(v => r.log += "R" + v);
         UnityHost.AddPersistentCall(e, r, "Take");
+        UnityHost.AddPersistentCall(e, r, "Ping");
         e.InvokeOverride(5);
         e.Invoke(6);
-        Assert.Equal("R5P5R6P6", r.log);
+        Assert.Equal("R5NP5R6P6N", r.log);
     }
 
     (Tile, GameObject) Control<T>() where T : Component
@@ -306,13 +310,13 @@ public class Part002Tests : GameTest
         Assert.Equal("49/25/50", text.text);
     }
 
-    MirotraCameraMananger Rig(out Tile tile, out CinemachineVirtualCamera ping)
+    MirotraCameraMananger Rig(out Tile tile, out CinemachineVirtualCamera ping, float yaw = 30)
     {
         var cam = Make("Cam");
         cam.transform.position = new Vector3(0, 0, -10);
         var m = cam.AddComponent<MirotraCameraMananger>();
         var orb = Make("Orb");
-        orb.transform.eulerAngles = new Vector3(20, 30, 0);
+        orb.transform.eulerAngles = new Vector3(20, yaw, 0);
         ping = Make("Ping").AddComponent<CinemachineVirtualCamera>();
         var pong = Make("Pong").AddComponent<CinemachineVirtualCamera>();
         pong.m_Priority = 11;
@@ -354,14 +358,16 @@ public class Part002Tests : GameTest
         Assert.Equal(y, v.y, 2);
     }
 
-    [Fact]
-    public void Job61_MirotraCameraMananger()
+    [Theory]
+    [InlineData(30f)]
+    [InlineData(200f)]
+    public void Job61_MirotraCameraMananger(float yaw)
     {
-        var m = Rig(out var tile, out var ping);
+        var m = Rig(out var tile, out var ping, yaw);
         var turn = tile.GetComponent<Turnable>();
         Assert.False(turn.enabled);
         Press(new Vector2(100, 100), new Vector2(150, 80));
-        Near(80, 40, m.Angle);
+        Near(yaw + 50, 40, m.Angle);
         Press(Centre, Centre);
         Assert.Equal((MirotraCameraStates.Focused, 11, true, true), (m.State, ping.m_Priority, ping.gameObject.activeSelf, turn.enabled));
         Assert.Same(tile.transform.parent, ping.LookAt);
@@ -375,8 +381,11 @@ public class Part002Tests : GameTest
         Frames(20);
         Assert.Equal((0f, null), (noise.m_AmplitudeGain, noise.m_NoiseProfile));
         Get<GameEvent>(m, "m_GameoverEvent").Raise();
-        Frames(100);
-        Near(30, 20, m.Angle);
+        // The yaw goes back the short way, from 50 degrees past the default to the default.
+        float Off() => ((m.Angle.x - yaw) % 360 + 540) % 360 - 180;
+        for (int i = 0; i < 100; i++, Frames())
+            Assert.InRange(Off(), -0.01f, 50.01f);
+        Near(0, 20, new Vector2(Off(), m.Angle.y));
         Assert.Equal(7.2f, Get<float>(m, "m_OrbitalDistance"), 3);
         Get<GameEvent>(m, "m_GameoverEvent").Raise();
         Frames(100);

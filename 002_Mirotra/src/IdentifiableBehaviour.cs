@@ -140,9 +140,8 @@ public abstract class SimpleBehaviour : MonoBehaviour {
     }
 
     protected T GetOrAddComponent<T>(GameObject gameObject) where T : Component {
-        // Looks on this component's object, but adds to the passed gameObject; the two differ when
-        // another object is passed.
-        T result = GetComponent<T>();
+        // Looks on the passed gameObject and adds there when it has none.
+        T result = gameObject.GetComponent<T>();
         if (!result) {
             result = gameObject.AddComponent<T>();
         }

@@ -21,9 +21,12 @@ public static class UnityEventExtensions
         for (int i = count - 1; i >= 0; i--)
         {
             UnityEngine.Object c = env.GetPersistentTarget(i);
-            // Looks up the persistent method by name with a single T0 parameter.
+            // Looks up the persistent method by name with a single T0 parameter, else with none.
             MethodInfo method = UnityEventBase.GetValidMethodInfo(c, env.GetPersistentMethodName(i), new[] { typeof(T0) });
-            method.Invoke(c, new object[] { arg });
+            if (method != null)
+                method.Invoke(c, new object[] { arg });
+            else
+                UnityEventBase.GetValidMethodInfo(c, env.GetPersistentMethodName(i), Type.EmptyTypes).Invoke(c, null);
             env.SetPersistentListenerState(i, UnityEventCallState.RuntimeOnly);
         }
     }

@@ -475,7 +475,7 @@ namespace Mirotra {
 				// reset afterwards.
 				m_OrbitalDistance = norm * lenght + distance;
 
-				x = norm * (defaultAngle.x - _x) + _x;
+				x = norm * Warp(defaultAngle.x - _x) + _x;
 				y = norm * (defaultAngle.y - _y) + _y;
 
 				RotateCamera();

@@ -97,10 +97,18 @@ namespace Mirotra
 
         private void OnDestroy()
         {
+            // Destroy is not allowed outside play mode, so the editor destroys at once.
+            System.Action<Object> destroy = Application.isPlaying ? (System.Action<Object>)Destroy : DestroyImmediate;
             if (tempCamera)
             {
-                Destroy(tempCamera.gameObject);
+                destroy(tempCamera.gameObject);
             }
+
+            // The materials made in Start belong to this component.
+            if (postMat)
+                destroy(postMat);
+            if (clearMat)
+                destroy(clearMat);
         }
 
         private void OnRenderImage(RenderTexture source, RenderTexture destination)
