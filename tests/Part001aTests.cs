@@ -1,4 +1,4 @@
-// Tests of jobs 1-20 (001_SimpleJSON: config, saves, news, promo, transitions, dialogs, UI helpers) and their rules.
+// Tests of jobs 1-20 (the shared scripts: config, saves, news, promo, transitions, dialogs, UI helpers) and their rules.
 using System;
 using System.Collections;
 using System.Collections.Generic;

@@ -1,4 +1,4 @@
-// Jobs 21-47 of shared/JOBS.md (001_SimpleJSON's small components and extensions) and PanelExplicitNavigation's direction scoring.
+// Jobs 21-47 of shared/JOBS.md (the shared scripts' small components and extensions) and PanelExplicitNavigation's direction scoring.
 using System;
 using System.Collections;
 using System.Collections.Generic;

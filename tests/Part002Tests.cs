@@ -1,4 +1,4 @@
-// Tests of the 002_Mirotra jobs (48-74) and the rules they rest on, run through the game's code on the stand-in host.
+// Tests of the Mirotra jobs (48-74) and the rules they rest on, run through the game's code on the stand-in host.
 using System.IO;
 using System.Linq;
 using System.Net;
