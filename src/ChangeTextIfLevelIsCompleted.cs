@@ -10,14 +10,14 @@ public class ChangeTextIfLevelIsCompleted : MonoBehaviour
     /// </summary>
     public void Apply(LocalizedString text)
     {
-        var t = GetComponent<UnityEngine.UI.Text>();
-        if (t)
-            t.text = text;
+        var uguiText = GetComponent<UnityEngine.UI.Text>();
+        if (uguiText)
+            uguiText.text = text;
         else
         {
-            var t2 = GetComponent<TMPro.TMP_Text>();
-            if (t2)
-                t2.SetText(text);
+            var tmpText = GetComponent<TMPro.TMP_Text>();
+            if (tmpText)
+                tmpText.SetText(text);
         }
     }
 }

@@ -24,13 +24,13 @@ public class CoroutinesMananger : MonoBehaviour
 
             if (!_instance)
             {
-                GameObject navigationObject = new GameObject();
+                GameObject managerObject = new GameObject();
                 // Hidden and persistent, so coroutines started here survive scene loads and are
                 // not cleaned up by scene unloads.
-                navigationObject.hideFlags = HideFlags.HideAndDontSave;
-                DontDestroyOnLoad( navigationObject );
+                managerObject.hideFlags = HideFlags.HideAndDontSave;
+                DontDestroyOnLoad( managerObject );
 
-                _instance = navigationObject.AddComponent<CoroutinesMananger>();
+                _instance = managerObject.AddComponent<CoroutinesMananger>();
             }
             return _instance;
         }

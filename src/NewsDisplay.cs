@@ -39,9 +39,9 @@ public class NewsDisplay : MonoBehaviour
     [RuntimeInitializeOnLoadMethod]
     private static void Init()
     {
-        var child = new GameObject("NewsDisplayMananger");
-        child.AddComponent<NewsDisplayMananger>();
-        DontDestroyOnLoad(child);
+        var holder = new GameObject("NewsDisplayMananger");
+        holder.AddComponent<NewsDisplayMananger>();
+        DontDestroyOnLoad(holder);
     }
 
     public static bool IsEnabled = true;

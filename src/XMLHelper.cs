@@ -52,11 +52,11 @@ public static class XMLHelper
             path = saveFileName;
 
             // The fallback file is read as plain XML with no decryption.
-            XmlSerializer serializer2 = extraTypes == null ? new XmlSerializer(typeof(T)) : new XmlSerializer(typeof(T), extraTypes);
+            XmlSerializer plainSerializer = extraTypes == null ? new XmlSerializer(typeof(T)) : new XmlSerializer(typeof(T), extraTypes);
 
             T newData1;
-            using (FileStream stream2 = new FileStream(path, FileMode.Open))
-                newData1 = serializer2.Deserialize(stream2) as T;
+            using (FileStream plainStream = new FileStream(path, FileMode.Open))
+                newData1 = plainSerializer.Deserialize(plainStream) as T;
 
             return newData1;
                 

@@ -416,9 +416,9 @@ public class Part002Tests : GameTest
     [InlineData(-370, -10)]
     [InlineData(190, -170)]
     [InlineData(540, 180)]
-    public void Rules_CameraAngleWarp(float angle, float warped)
+    public void Rules_CameraAngleWrap(float angle, float wrapped)
     {
-        Assert.Equal(warped, (float)Call(Make("C").AddComponent<MirotraCameraMananger>(), "Warp", angle), 3);
+        Assert.Equal(wrapped, (float)Call(Make("C").AddComponent<MirotraCameraMananger>(), "Wrap", angle), 3);
     }
 
     [Fact]

@@ -38,8 +38,8 @@ namespace Mirotra {
 
 			foreach (UnityScenePack pack in UnityScenePackHelper.ListPackages()) {
 				foreach (UnityScene level in pack.Levels) {
-					LevelData _level = LevelDataHelper.GetLevelDataByName(level.Name);
-					_level.unlocked = true;
+					LevelData levelData = LevelDataHelper.GetLevelDataByName(level.Name);
+					levelData.unlocked = true;
 				}
 			}
 		}

@@ -277,13 +277,13 @@ namespace Mirotra {
 			
 			Quaternion angles = Quaternion.Euler(y, x, 0);
 			// The camera sits m_OrbitalDistance behind the target along the rotated back vector.
-			Vector3 backpack = angles * Vector3.back;
-			Vector3 zero = TargetPosition;
+			Vector3 back = angles * Vector3.back;
+			Vector3 target = TargetPosition;
 
 			Transform transform = m_Orbital.transform;
 
-			transform.localPosition = backpack * m_OrbitalDistance + zero;
-			transform.LookAt(zero, Vector3.up);
+			transform.localPosition = back * m_OrbitalDistance + target;
+			transform.LookAt(target, Vector3.up);
 		}
 
 		void OnValidate() {
@@ -437,14 +437,14 @@ namespace Mirotra {
 			StartCoroutine(GameoverCameraAnimation_Function());
 		}
 
-		float Warp(float angle) {
+		float Wrap(float angle) {
 			float n = angle / 360.0f;
 			// Maps any angle into (-180, 180], e.g. 350 → -10 and -370 → -10, so the lerp back to
 			// the default angle takes the short way round.
-			float angle2 = angle - ((int)n * 360.0f);
-			if (angle2 < 0) angle2 += 360.0f;
-			if (angle2 > 180) angle2 -= 360.0f;
-			return angle2;
+			float wrapped = angle - ((int)n * 360.0f);
+			if (wrapped < 0) wrapped += 360.0f;
+			if (wrapped > 180) wrapped -= 360.0f;
+			return wrapped;
 		}
 
 		System.Collections.IEnumerator GameoverCameraAnimation_Function() {
@@ -464,8 +464,8 @@ namespace Mirotra {
 
 			float distance = m_OrbitalDistance;
 
-			float _x = Warp(x);
-			float _y = Warp(y);
+			float fromX = Wrap(x);
+			float fromY = Wrap(y);
 
 			do {
 				time += Time.deltaTime;
@@ -475,8 +475,8 @@ namespace Mirotra {
 				// reset afterwards.
 				m_OrbitalDistance = norm * lenght + distance;
 
-				x = norm * Warp(defaultAngle.x - _x) + _x;
-				y = norm * (defaultAngle.y - _y) + _y;
+				x = norm * Wrap(defaultAngle.x - fromX) + fromX;
+				y = norm * (defaultAngle.y - fromY) + fromY;
 
 				RotateCamera();
 

@@ -154,17 +154,17 @@ namespace Mirotra
 
         public void AddOutline(OutlineBehaviour outline)
         {
-            var b = Outlines.Contains(outline);
+            var registered = Outlines.Contains(outline);
 
             // Duplicates are ignored. With m_SingleOutline set, a new outline arriving while one
             // is registered is disabled instead of added.
-            if (m_SingleOutline && Outlines.Count > 0 && !b)
+            if (m_SingleOutline && Outlines.Count > 0 && !registered)
             {
                 outline.enabled = false;
                 return;
             }
             
-            if (!b)
+            if (!registered)
             {
                 Outlines.Add(outline);
             }

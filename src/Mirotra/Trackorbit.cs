@@ -47,11 +47,11 @@ public class Trackorbit : SimpleBehaviour {
 
 	void Update() {
 
-		// True whenever a mouse or any touch exists; the name does not match this.
-		bool noTouch = (Input.mousePresent || Input.touchCount > 0);
+		// True whenever a mouse or any touch exists.
+		bool hasPointer = (Input.mousePresent || Input.touchCount > 0);
 		Vector2 mousePosition = Input.mousePosition;
 
-		if (noTouch && focused) {
+		if (hasPointer && focused) {
 
 			int touches = Input.touchCount;
 			bool multiTouch = touches >= 2 || (Input.mousePresent && Input.GetMouseButton(1));
@@ -59,11 +59,11 @@ public class Trackorbit : SimpleBehaviour {
 			// Scrolling up zooms in, since m_Value 0 maps to m_MinDistance.
 			bool dirty = Assigns.Struct(ref m_Value, Mathf.Clamp01(m_Value - (Input.mouseScrollDelta.y * m_MouseZoomSensitivity)));
 
-			bool noMouse = !(touches == 0);
+			bool touching = !(touches == 0);
 			Vector2 delta = Vector2.zero;
 
-			if (noMouse) {
-				Touch first = noMouse ? Input.GetTouch(0) : EmptyTouch;
+			if (touching) {
+				Touch first = touching ? Input.GetTouch(0) : EmptyTouch;
 				delta = first.deltaPosition;
 
 				if (touches >= 2) {
@@ -88,7 +88,7 @@ public class Trackorbit : SimpleBehaviour {
 
 			// Right mouse or two fingers still orbit when m_Turn is off.
 			if (m_Turn || multiTouch) {
-				Vector2 sample = noMouse ? delta : mousePosition - mouse;
+				Vector2 sample = touching ? delta : mousePosition - mouse;
 				float factor = (m_TurnSensitivity).Value;
 				
 				dirty |= Assigns.Struct(ref x, x + sample.x * factor);
@@ -99,11 +99,11 @@ public class Trackorbit : SimpleBehaviour {
 
 			if (dirty) {
 				Quaternion angles = Quaternion.Euler(y, x, 0);
-				Vector3 backpack = angles * Vector3.back;
-				Vector3 zero = TargetPosition;
+				Vector3 back = angles * Vector3.back;
+				Vector3 target = TargetPosition;
 
-				transform.localPosition = backpack * Mathf.Lerp(m_MinDistance, m_MaxDistance, m_Value) + zero;
-				transform.LookAt(zero, Vector3.up);
+				transform.localPosition = back * Mathf.Lerp(m_MinDistance, m_MaxDistance, m_Value) + target;
+				transform.LookAt(target, Vector3.up);
 			}
 		}
 
