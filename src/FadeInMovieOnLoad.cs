@@ -23,7 +23,7 @@ public class FadeInMovieOnLoad : MonoBehaviour
     void Awake()
     {
         // Needs a player and a clip assigned; the render texture is sized to the clip.
-        var videoClip = m_VideoPlayer!.clip!;
+        var videoClip = m_VideoPlayer.clip;
 
         renderTexture = new RenderTexture((int) videoClip.width, (int) videoClip.height, 24);
 

@@ -66,7 +66,7 @@ public class GradientSprite : MonoBehaviour
         {
             // Samples at i / m_Steps, so the last texel reads just below 1: with 256 steps it is
             // 255/256.
-            colors[i] = m_Gradient.Evaluate((float) i / (float) m_Steps);
+            colors[i] = m_Gradient.Evaluate((float) i / m_Steps);
         }
 
         m_Texture.SetPixels32(colors);

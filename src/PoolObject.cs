@@ -45,8 +45,7 @@ public class PoolObject : MonoBehaviour
 	IEnumerator ForcePrefabLoad()
 	{
 		var instance = Request();
-		Transform transform = instance.transform;
-		transform.position = new Vector3(65536, 65536, 65536);
+		instance.transform.position = new Vector3(65536, 65536, 65536);
 		float remain = forceLoadTimeout;
 
 		while (remain > 0f)

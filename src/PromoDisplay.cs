@@ -84,9 +84,8 @@ public class PromoResponse
                 break;
         }
 
-        string line;
         // Only the link dictionary is needed here; the first-entry default is discarded.
-        LoadDictionary(node["links"].AsObject, response.links, out line);
+        LoadDictionary(node["links"].AsObject, response.links, out _);
         if (!string.IsNullOrEmpty(plataform))
         {
             // A platform with no key in links leaves link null, which callers treat as "not

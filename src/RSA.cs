@@ -20,7 +20,7 @@ public class RSA
 
         object asn1 = mono_c.Invoke(new object[] {pub_key_der});
         // Element 1 of the outer sequence is the bit string holding the inner key sequence.
-        object key = key_part.GetValue(asn1, new object[] {(Int32) 1});
+        object key = key_part.GetValue(asn1, new object[] {1});
         byte[] array_key = (byte[]) encoded_prop.GetValue(key, null);
         // The first byte of a bit string is its unused-bits count, so it is dropped before
         // re-parsing.
@@ -29,8 +29,8 @@ public class RSA
 
         asn1 = mono_c.Invoke(new object [] {buf});
         // Inner sequence: element 0 is the modulus, element 1 the exponent.
-        object mod = key_part.GetValue(asn1, new object[] {(Int32) 0});
-        object exp = key_part.GetValue(asn1, new object[] {(Int32) 1});
+        object mod = key_part.GetValue(asn1, new object[] {0});
+        object exp = key_part.GetValue(asn1, new object[] {1});
         modulus = (byte[]) encoded_prop.GetValue(mod, null);
         exponent = (byte[]) encoded_prop.GetValue(exp, null);
     }

@@ -34,8 +34,8 @@ public static class TransformsExtensions
 		}
 		while (length > list.childCount)
 		{
-			Transform t = (UnityEngine.Object.Instantiate(list.GetChild(0)) as Transform);
-			t.transform.SetParent(list, false);
+			Transform t = UnityEngine.Object.Instantiate(list.GetChild(0));
+			t.SetParent(list, false);
 		}
 		// Rebuilds the layout now so sizes are correct in the same frame.
 		UnityEngine.UI.LayoutRebuilder.ForceRebuildLayoutImmediate(list as RectTransform);
@@ -53,7 +53,7 @@ public static class TransformsExtensions
 	{
 		if (!parent)
 			parent = original.parent;
-		RectTransform clone = (RectTransform)UnityEngine.Object.Instantiate(original);
+		RectTransform clone = UnityEngine.Object.Instantiate(original);
 		clone.SetParent(parent, false);
 		clone.anchorMax = original.anchorMax;
 		clone.anchorMin = original.anchorMin;

@@ -54,11 +54,8 @@ public static class XMLHelper
             // The fallback file is read as plain XML with no decryption.
             XmlSerializer plainSerializer = extraTypes == null ? new XmlSerializer(typeof(T)) : new XmlSerializer(typeof(T), extraTypes);
 
-            T newData1;
             using (FileStream plainStream = new FileStream(path, FileMode.Open))
-                newData1 = plainSerializer.Deserialize(plainStream) as T;
-
-            return newData1;
+                return plainSerializer.Deserialize(plainStream) as T;
                 
         }
 

@@ -92,7 +92,6 @@ namespace Mirotra {
 			get { return new Vector2(x, y); }
 			set {
 				bool dirty = false;
-				float factor = m_TurnSensitivity.Value;
 
 				dirty |= Assigns.Struct(ref x, value.x);
 				// Pitch is clamped short of ±90 so LookAt with Vector3.up never looks straight
@@ -319,8 +318,7 @@ namespace Mirotra {
 			// are swapped so it becomes live.
 			CinemachineVirtualCamera active = m_Ping.m_Priority > m_Pong.m_Priority ? m_Pong : m_Ping;
 			int tmp = m_Ping.m_Priority;
-			int tmp2 = m_Pong.m_Priority;
-			m_Ping.m_Priority = tmp2;
+			m_Ping.m_Priority = m_Pong.m_Priority;
 			m_Pong.m_Priority = tmp;
 
 			// Places the focus camera m_TileDistance along the tile's local +Z, in the tile's own

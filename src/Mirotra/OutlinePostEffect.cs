@@ -98,7 +98,7 @@ namespace Mirotra
         private void OnDestroy()
         {
             // Destroy is not allowed outside play mode, so the editor destroys at once.
-            System.Action<Object> destroy = Application.isPlaying ? (System.Action<Object>)Destroy : DestroyImmediate;
+            System.Action<Object> destroy = Application.isPlaying ? Destroy : DestroyImmediate;
             if (tempCamera)
             {
                 destroy(tempCamera.gameObject);

@@ -78,8 +78,6 @@ public class Trackorbit : SimpleBehaviour {
 					float ma = (a - b).magnitude;
 					float mb = (first.position - second.position).magnitude;
 
-					float xd = ma - mb;
-					
 					// Fingers moving apart make ma - mb negative, which lowers m_Value and zooms
 					// in.
 					dirty |= Assigns.Struct(ref m_Value, Mathf.Clamp01(m_Value + (ma - mb) * m_PinchZoomSensitivity));
@@ -89,7 +87,7 @@ public class Trackorbit : SimpleBehaviour {
 			// Right mouse or two fingers still orbit when m_Turn is off.
 			if (m_Turn || multiTouch) {
 				Vector2 sample = touching ? delta : mousePosition - mouse;
-				float factor = (m_TurnSensitivity).Value;
+				float factor = m_TurnSensitivity.Value;
 				
 				dirty |= Assigns.Struct(ref x, x + sample.x * factor);
 				dirty |= Assigns.Struct(ref y, Mathf.Clamp(y - sample.y * factor, m_MinAngle, m_MaxAngle));

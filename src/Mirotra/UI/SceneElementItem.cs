@@ -29,9 +29,8 @@ namespace Mirotra.UI
         {
             get
             {
-                // The bool cast uses Unity's null check, so a destroyed cached transform is looked
-                // up again.
-                if (!(bool)_rectTransform)
+                // Unity's null check, so a destroyed cached transform is looked up again.
+                if (!_rectTransform)
                 {
                     _rectTransform = transform as RectTransform;
                 }
@@ -46,7 +45,7 @@ namespace Mirotra.UI
             {
                 // A tile with no thumbnail image gives back null, and the setter discards the
                 // sprite.
-                if ((bool)m_Thumbnail)
+                if (m_Thumbnail)
                 {
                     return m_Thumbnail.sprite;
                 }
@@ -55,7 +54,7 @@ namespace Mirotra.UI
             }
             set
             {
-                if ((bool)m_Thumbnail)
+                if (m_Thumbnail)
                 {
                     m_Thumbnail.sprite = value;
                 }
