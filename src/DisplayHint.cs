@@ -1,7 +1,9 @@
 using UnityEngine;
 using UnityEngine.EventSystems;
 
-/// <summary>自定义显示提示</summary>
+/// <summary>
+/// Shows the hint while the pointer is over this object; leaving or clicking hides it.
+/// </summary>
 public class DisplayHint : MonoBehaviour, IPointerEnterHandler, IPointerExitHandler, IPointerClickHandler
 {
     [SerializeField] GameObject m_Target;

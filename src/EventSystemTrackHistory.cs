@@ -4,7 +4,9 @@ using UnityEngine;
 using UnityEngine.Events;
 using UnityEngine.EventSystems;
 
-/// <summary>该类中只有匹配 EventSystemTrackHistory.OnSelectHistoryUpdateEvent 的事件</summary>
+/// <summary>
+/// Tracks the EventSystem's current and previous selection and raises an event when it changes.
+/// </summary>
 public class EventSystemTrackHistory : MonoBehaviour
 {
     /// <summary>

@@ -7,7 +7,6 @@ using UnityEngine.UI;
 /// </summary>
 [ExecuteInEditMode]
 [RequireComponent(typeof(RawImage))]
-/// <summary>渐变颜色覆盖</summary>
 public class GradientImageOverride : MonoBehaviour
 {
     Material m_Material;

@@ -7,7 +7,6 @@ using UnityEngine.Serialization;
 /// </summary>
 [ExecuteInEditMode]
 [RequireComponent(typeof(Renderer))]
-/// <summary>渐变颜色覆盖</summary>
 public class GradientMaterialOverride : MonoBehaviour
 {
     Material m_Material;

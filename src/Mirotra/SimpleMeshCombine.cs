@@ -43,8 +43,8 @@ namespace Mirotra
             for (var i = 0; i < information.Count; i++)
             {
                 combine[i].mesh = information[i].filter.sharedMesh;
-                // CombineMeshes bakes each child into world space; lines 53-54 bring the result
-                // back into this object's local space.
+                // CombineMeshes bakes each child into world space; the vertex and normal lines
+                // below bring the result back into this object's local space.
                 combine[i].transform = information[i].filter.transform.localToWorldMatrix;
                 // Children without a MeshFilter are skipped and keep their renderer enabled.
                 information[i].render.enabled = false;
