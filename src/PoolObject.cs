@@ -17,7 +17,7 @@ public class PoolObject : MonoBehaviour
 
 	private Transform container;
 
-	public int count = 4;
+	public int count = defaultCount;
 
 	void Awake()
 	{
