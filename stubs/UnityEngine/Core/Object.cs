@@ -117,15 +117,15 @@ namespace UnityEngine
 
         internal void Changed(bool was)
         {
-            if (was != activeInHierarchy) Tree(!was);
+            if (was != activeInHierarchy) ActivateTree(!was);
         }
 
-        void Tree(bool on)
+        void ActivateTree(bool on)
         {
             foreach (Component c in m_Components.ToArray())
                 if (!on || activeInHierarchy) c.Activate(on);
             foreach (Transform child in m_Transform.m_Children.ToArray())
-                if (child.m_GameObject.m_ActiveSelf && (!on || activeInHierarchy)) child.m_GameObject.Tree(on);
+                if (child.m_GameObject.m_ActiveSelf && (!on || activeInHierarchy)) child.m_GameObject.ActivateTree(on);
         }
 
         internal void MoveToScene(SceneData scene)
@@ -137,7 +137,7 @@ namespace UnityEngine
         // OnDisable through the tree, then OnDestroy, children first.
         internal override void DestroyNow()
         {
-            if (activeInHierarchy) Tree(false);
+            if (activeInHierarchy) ActivateTree(false);
             m_Transform.Siblings.Remove(m_Transform);
             foreach (Transform child in m_Transform.m_Children.ToArray())
                 child.m_GameObject.DestroyNow();
@@ -296,7 +296,7 @@ namespace UnityEngine
             Type type = target.GetType();
             if (!s_Cache.TryGetValue((type, name), out MethodInfo m))
                 for (Type t = type; m == null && t != typeof(Object); t = t.BaseType)
-                    s_Cache[(type, name)] = m = t.GetMethods(Serial.All | BindingFlags.DeclaredOnly).FirstOrDefault(x => x.Name == name);
+                    s_Cache[(type, name)] = m = t.GetMethods(Serial.InstanceMembers | BindingFlags.DeclaredOnly).FirstOrDefault(x => x.Name == name);
             int n = m?.GetParameters().Length ?? -1;
             object result = null;
             if (n == 0 || (n > 0 && n == args.Length)) Try(() => result = m.Invoke(target, n == 0 ? null : args));
@@ -494,14 +494,14 @@ namespace UnityEngine
     public sealed class RectTransform : Transform
     {
         public Vector2 anchorMin = new Vector2(0.5f, 0.5f), anchorMax = new Vector2(0.5f, 0.5f), sizeDelta = new Vector2(100f, 100f), pivot = new Vector2(0.5f, 0.5f);
-        Rect Parent => (m_Parent as RectTransform)?.rect ?? new Rect(0, 0, 0, 0);
-        Vector2 AnchorPoint => new Vector2(Parent.x, Parent.y) + Vector2.Scale(Parent.size, anchorMin + Vector2.Scale(anchorMax - anchorMin, pivot));
+        Rect ParentRect => (m_Parent as RectTransform)?.rect ?? new Rect(0, 0, 0, 0);
+        Vector2 AnchorPoint => new Vector2(ParentRect.x, ParentRect.y) + Vector2.Scale(ParentRect.size, anchorMin + Vector2.Scale(anchorMax - anchorMin, pivot));
 
         public Rect rect
         {
             get
             {
-                Vector2 s = sizeDelta + Vector2.Scale(Parent.size, anchorMax - anchorMin);
+                Vector2 s = sizeDelta + Vector2.Scale(ParentRect.size, anchorMax - anchorMin);
                 return new Rect(-pivot.x * s.x, -pivot.y * s.y, s.x, s.y);
             }
         }

@@ -11,13 +11,13 @@ namespace UnityEngine
 {
     internal static class Serial
     {
-        internal const BindingFlags All = BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic;
+        internal const BindingFlags InstanceMembers = BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic;
         static readonly Dictionary<Type, FieldInfo[]> s_Fields = new Dictionary<Type, FieldInfo[]>();
         static readonly Dictionary<string, Type> s_Types = new Dictionary<string, Type>();
 
         // Unity's rule: public or [SerializeField] fields, not readonly or [NonSerialized], of a type it serializes.
         internal static FieldInfo[] Fields(Type type) => s_Fields.TryGetValue(type, out FieldInfo[] f) ? f : s_Fields[type] = (type.BaseType == null ? new FieldInfo[0] : Fields(type.BaseType))
-            .Concat(type.GetFields(All | BindingFlags.DeclaredOnly).Where(x => (x.IsPublic || x.IsDefined(typeof(SerializeField))) && !x.IsInitOnly && !x.IsNotSerialized && IsSerializable(x.FieldType))).ToArray();
+            .Concat(type.GetFields(InstanceMembers | BindingFlags.DeclaredOnly).Where(x => (x.IsPublic || x.IsDefined(typeof(SerializeField))) && !x.IsInitOnly && !x.IsNotSerialized && IsSerializable(x.FieldType))).ToArray();
 
         static bool IsSerializable(Type t) => t.IsPrimitive || t.IsEnum || t == typeof(string) || typeof(Object).IsAssignableFrom(t)
             || (t.IsArray || IsList(t) ? (!t.IsArray || t.GetArrayRank() == 1) && IsSerializable(Element(t))

@@ -151,8 +151,8 @@ namespace UnityEngine
             else Record(clip, m_Volume * volumeScale);
         }
 
-        void Record(AudioClip c, float v) =>
-            UnityHost.PlayedSounds.Add(new PlayedSound { clip = c, position = transform.position, mixer = outputAudioMixerGroup, volume = v, spatial = spatialBlend > 0 });
+        void Record(AudioClip clip, float volume) =>
+            UnityHost.PlayedSounds.Add(new PlayedSound { clip = clip, position = transform.position, mixer = outputAudioMixerGroup, volume = volume, spatial = spatialBlend > 0 });
 
         // As Unity: a "One shot audio" object at the point plays the clip in 3D and is destroyed when it ends.
         public static void PlayClipAtPoint(AudioClip clip, Vector3 position)

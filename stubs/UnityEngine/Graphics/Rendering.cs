@@ -292,10 +292,10 @@ namespace UnityEngine
             get
             {
                 Matrix4x4 m = transform.localToWorldMatrix;
-                Bounds l = localBounds, b = new Bounds(m.MultiplyPoint3x4(l.center), Vector3.zero);
+                Bounds local = localBounds, world = new Bounds(m.MultiplyPoint3x4(local.center), Vector3.zero);
                 for (int i = 0; i < 8; i++)
-                    b.Encapsulate(m.MultiplyPoint3x4(l.center + Vector3.Scale(l.extents, new Vector3(i & 1, i >> 1 & 1, i >> 2) * 2 - Vector3.one)));
-                return b;
+                    world.Encapsulate(m.MultiplyPoint3x4(local.center + Vector3.Scale(local.extents, new Vector3(i & 1, i >> 1 & 1, i >> 2) * 2 - Vector3.one)));
+                return world;
             }
         }
     }

@@ -55,10 +55,10 @@ namespace UnityEngine.Networking
             {
                 // WEB_HOSTS="host=http://127.0.0.1:PORT;host2=..." sends a listed host's requests to that base, path and query kept.
                 var uri = new Uri(m_Url);
-                string map = (Environment.GetEnvironmentVariable("WEB_HOSTS") ?? "").Split(';').Select(e => e.Split(new[] { '=' }, 2))
+                string mappedBase = (Environment.GetEnvironmentVariable("WEB_HOSTS") ?? "").Split(';').Select(e => e.Split(new[] { '=' }, 2))
                     .FirstOrDefault(e => e.Length == 2 && string.Equals(e[0].Trim(), uri.Host, StringComparison.OrdinalIgnoreCase))?[1];
-                var request = (HttpWebRequest)WebRequest.Create(map == null ? m_Url : map.Trim().TrimEnd('/') + uri.PathAndQuery);
-                if (map != null)
+                var request = (HttpWebRequest)WebRequest.Create(mappedBase == null ? m_Url : mappedBase.Trim().TrimEnd('/') + uri.PathAndQuery);
+                if (mappedBase != null)
                     request.Proxy = null;
                 if (m_Body != null)
                 {
@@ -99,10 +99,10 @@ namespace UnityEngine.Networking
         // A texture sized from the PNG header of the data (pixels are not decoded); throws for other data.
         public static Texture2D GetContent(UnityWebRequest www)
         {
-            var b = (www.downloadHandler as DownloadHandlerTexture)?.data ?? throw new InvalidOperationException("No texture downloaded");
-            if (b.Length < 24 || b[0] != 0x89 || b[1] != 'P' || b[2] != 'N' || b[3] != 'G')
+            var png = (www.downloadHandler as DownloadHandlerTexture)?.data ?? throw new InvalidOperationException("No texture downloaded");
+            if (png.Length < 24 || png[0] != 0x89 || png[1] != 'P' || png[2] != 'N' || png[3] != 'G')
                 throw new InvalidOperationException("Unknown image data: not PNG");
-            int At(int i) => b[i] << 24 | b[i + 1] << 16 | b[i + 2] << 8 | b[i + 3];
+            int At(int i) => png[i] << 24 | png[i + 1] << 16 | png[i + 2] << 8 | png[i + 3];
             return new Texture2D(At(16), At(20));
         }
     }
