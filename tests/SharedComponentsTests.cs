@@ -1,4 +1,4 @@
-// Jobs 21-47 of shared/JOBS.md (the shared scripts' small components and extensions) and PanelExplicitNavigation's direction scoring.
+// Tests of the studio's small shared components and extensions, and PanelExplicitNavigation's direction scoring.
 using System;
 using System.Collections;
 using System.Collections.Generic;
@@ -16,7 +16,7 @@ using UnityEngine.Video;
 using Xunit;
 using DS = DisableByTheRestOfTheSession;
 
-public class Part001bTests : GameTest
+public class SharedComponentsTests : GameTest
 {
     public override void Dispose()
     {
@@ -28,7 +28,7 @@ public class Part001bTests : GameTest
     }
 
     [Fact]
-    public void Job21_ChangeTextIfLevelIsCompleted()
+    public void LevelCompletedTextAppliesLocalizedStringToTextAndTmp()
     {
         var t = Add<Text>("a", true); var m = Add<TMPro.TextMeshProUGUI>("b", true);
         On(t.gameObject.AddComponent<ChangeTextIfLevelIsCompleted>()).Apply(new LocalizedString("YES"));
@@ -37,7 +37,7 @@ public class Part001bTests : GameTest
     }
 
     [Fact]
-    public void Job22_CoroutinesMananger()
+    public void CoroutinesManagerRunsAcrossScenesUntilStopped()
     {
         int n = 0;
         IEnumerator R() { while (true) { n++; yield return null; } }
@@ -51,7 +51,7 @@ public class Part001bTests : GameTest
     }
 
     [Fact]
-    public void Job23_DeselectOnExit()
+    public void PointerExitDeselectsOnlyTheSelectedObject()
     {
         var es = On(Add<EventSystem>("es")); var a = On(Add<DeselectOnExit>("a")).gameObject; var b = new GameObject("b");
         es.SetSelectedGameObject(b); UnityHost.PointerExit(a); Assert.Equal(b, es.currentSelectedGameObject);
@@ -59,7 +59,7 @@ public class Part001bTests : GameTest
     }
 
     [Fact]
-    public void Job24_DestroyTargetEvent()
+    public void DestroyEventDestroysTheTarget()
     {
         var t = new GameObject("t"); var d = Add<DestroyTargetEvent>("d");
         Set(d, "m_Target", t); On(d).DestroyEvent(); Frames();
@@ -67,7 +67,7 @@ public class Part001bTests : GameTest
     }
 
     [Fact]
-    public void Job25_DisableBehaviourIfOther()
+    public void TargetFollowsOrOpposesOtherBehaviourOrObject()
     {
         var c = Add<DisableBehaviourIfOther>("d"); var t = c.gameObject.AddComponent<AudioSource>(); var o = c.gameObject.AddComponent<Animator>(); var x = new GameObject("x");
         Set(c, "m_Target", t); Set(c, "m_OtherBehaviour", o); On(c);
@@ -79,7 +79,7 @@ public class Part001bTests : GameTest
     }
 
     [Fact]
-    public void Job26_DisableByTheRestOfTheSession()
+    public void SessionTagKeepsLaterObjectsDisabledUntilEnabled()
     {
         var a = Add<DS>("a"); var b = Add<DS>("b"); Set(a, "disableTag", "t"); Set(b, "disableTag", "t");
         On(a); On(b);
@@ -89,7 +89,7 @@ public class Part001bTests : GameTest
     }
 
     [Fact]
-    public void Job27_DisableCulling()
+    public void OcclusionCullingTurnedOffOnOwnOrMainCamera()
     {
         var main = Add<Camera>("m"); main.gameObject.tag = "MainCamera"; var own = Add<Camera>("o");
         var b = Add<DisableCulling>("b"); Set(b, "_camera", own);
@@ -102,7 +102,7 @@ public class Part001bTests : GameTest
     [InlineData(0, RuntimePlatform.LinuxPlayer, true)]
     [InlineData(1, RuntimePlatform.LinuxPlayer, false)]
     [InlineData(2, RuntimePlatform.LinuxPlayer, true)]
-    public void Job28_DisableForRuntimePlataform(int list, RuntimePlatform p, bool active)
+    public void PlatformListDisablesObjectOnListedRuntimePlatforms(int list, RuntimePlatform p, bool active)
     {
         var d = Add<DisableForRuntimePlataform>("d");
         if (list == 0) d.MobileOnly(); else d.StandaloneOnly();
@@ -116,7 +116,7 @@ public class Part001bTests : GameTest
     [InlineData(RuntimePlatform.LinuxPlayer, false, 1, false)]
     [InlineData(RuntimePlatform.LinuxEditor, true, 1, true)]
     [InlineData(RuntimePlatform.Android, true, 2, false)]
-    public void Job29_DisableForTargetPlataform(RuntimePlatform p, bool editor, int sim, bool mobile)
+    public void TargetPlatformOrEditorSimulationPicksMobileOrStandaloneObjects(RuntimePlatform p, bool editor, int sim, bool mobile)
     {
         var d = Add<DisableForTargetPlataform>("d"); var m = Make("m"); var s = Make("s"); (mobile ? s : m).SetActive(true);
         Set(d, "m_Mobile", new[] { m }); Set(d, "m_Standalone", new[] { s });
@@ -126,7 +126,7 @@ public class Part001bTests : GameTest
     }
 
     [Fact]
-    public void Job30_DisplayHint()
+    public void HintShowsOnPointerEnterAndHidesOnExitOrClick()
     {
         var h = Add<DisplayHint>("h"); var g = h.gameObject; var t = Make("t"); Set(h, "m_Target", t); On(h);
         UnityHost.PointerEnter(g); Assert.True(t.activeSelf);
@@ -138,7 +138,7 @@ public class Part001bTests : GameTest
     }
 
     [Fact]
-    public void Job31_DropdownPickLanguage()
+    public void LanguageDropdownListsLanguagesAndSetsPreferredOne()
     {
         var p = Add<DropdownPickLanguage>("p", true); var d = p.gameObject.AddComponent<Dropdown>();
         var t = p.GetType().GetNestedType("LanguageItem", BindingFlags.NonPublic); var items = Array.CreateInstance(t, 2);
@@ -154,7 +154,7 @@ public class Part001bTests : GameTest
     }
 
     [Fact]
-    public void Job32_EventSystemTrackHistory()
+    public void SelectionHistoryRecordsSelectionsAndAllowsOneInstance()
     {
         var es = On(Add<EventSystem>("es")); var seen = new List<GameObject>(); var a = new GameObject("a"); var b = new GameObject("b");
         EventSystemTrackHistory.onSelectEvent.AddListener(seen.Add);
@@ -165,7 +165,7 @@ public class Part001bTests : GameTest
     }
 
     [Fact]
-    public void Job33_FadeInMovieOnLoad()
+    public void MovieGetsRenderTextureFadesInAndResumesOnEnable()
     {
         var f = Add<FadeInMovieOnLoad>("f", true); var vp = f.gameObject.AddComponent<VideoPlayer>(); var img = f.gameObject.AddComponent<RawImage>();
         vp.clip = new VideoClip { width = 64, height = 32 };
@@ -177,7 +177,7 @@ public class Part001bTests : GameTest
     }
 
     [Fact]
-    public void Job34_GameObjectLifeTimeEvents()
+    public void LifeTimeEventsFireOnAwakeEnableAndDisable()
     {
         var e = Add<GameObjectLifeTimeEvents>("e"); var s = "";
         e.awake.AddListener(() => s += "a"); e.onEnable.AddListener(() => s += "e"); e.onDisable.AddListener(() => s += "d");
@@ -186,7 +186,7 @@ public class Part001bTests : GameTest
     }
 
     [Fact]
-    public void Job35_GoTransformPath()
+    public void TransformPathDrawsGizmoSplineThroughNodes()
     {
         var p = Add<GoTransformPath>("p");
         var n = new[] { Vector3.zero, new Vector3(1, 2, 0), new Vector3(3, 0, 1) }.Select(v => { var t = new GameObject().transform; t.position = v; return t; }).ToList();
@@ -199,7 +199,7 @@ public class Part001bTests : GameTest
     }
 
     [Fact]
-    public void Job36_GradientTextures()
+    public void GradientOverridesBuildTexturesAndRebuildReplacesThem()
     {
         var g = new Gradient { colorKeys = new[] { new GradientColorKey(Color.red, 0), new GradientColorKey(Color.green, 1) } };
         var a = Add<RawImage>("a", true); var b = Add<MeshRenderer>("b"); var c = Add<SpriteRenderer>("c", true);
@@ -216,7 +216,7 @@ public class Part001bTests : GameTest
     }
 
     [Fact]
-    public void Job37_InputContextImageAndObjects()
+    public void InputContextSwapsSpriteAndObjectsByLastInput()
     {
         Call(typeof(InputContext), "Init");
         var img = Add<InputContextImage>("i", true); var ui = img.targetGraphic = img.gameObject.AddComponent<Image>();
@@ -235,7 +235,7 @@ public class Part001bTests : GameTest
     }
 
     [Fact]
-    public void Job38_InvokeEventsOnInput()
+    public void KeysAndButtonsInvokeButtonAndCustomEvents()
     {
         var c = Add<InvokeEventsOnInput>("c"); var b = c.gameObject.AddComponent<Button>(); int n = 0, m = 0;
         b.onClick.AddListener(() => n++); Get<UnityEvent>(c, "m_CustomEvents").AddListener(() => m++);
@@ -248,7 +248,7 @@ public class Part001bTests : GameTest
     }
 
     [Fact]
-    public void Job39_LinqExtensions()
+    public void MaxAndMinIndexGiveFirstExtremeOrMinusOne()
     {
         Assert.Equal(1, new[] { 3, 7, 7, 1 }.MaxIndex()); Assert.Equal(0, new[] { -5, -9 }.MaxIndex());
         Assert.Equal(1, new[] { 3, 1, 1, 7 }.MinIndex()); Assert.Equal(0, new[] { 5, 9 }.MinIndex());
@@ -256,7 +256,7 @@ public class Part001bTests : GameTest
     }
 
     [Fact]
-    public void Job40_PressButtonWhenAndroidBackIsPressed()
+    public void BackKeyPressesHighestOrderButtonUnlessDropdownIsOpen()
     {
         var s = "";
         GameObject P(int o)
@@ -274,7 +274,7 @@ public class Part001bTests : GameTest
     }
 
     [Fact]
-    public void Job41_ProxyInvoke()
+    public void ProxyInvokesItsEvents()
     {
         var p = Add<ProxyInvoke>("p"); int n = 0; p.events.AddListener(() => n++);
         On(p).Inoke();
@@ -282,7 +282,7 @@ public class Part001bTests : GameTest
     }
 
     [Fact]
-    public void Job42_RectExtensions()
+    public void RectEdgeCentresAndRadius()
     {
         var r = new Rect(1, 2, 4, 10);
         Assert.Equal(new Vector2(3, 2), r.GetTopCenter()); Assert.Equal(new Vector2(3, 12), r.GetBottomCenter());
@@ -291,7 +291,7 @@ public class Part001bTests : GameTest
     }
 
     [Fact]
-    public void Job43_SimpleScreenshot()
+    public void ScreenshotCapturesScaledShotIntoImage()
     {
         var cam = Add<Camera>("c"); cam.gameObject.tag = "MainCamera"; var img = On(Add<Image>("i", true));
         var s = Add<SimpleScreenshot>("s"); s.m_UseScreenSize = true; s.m_ResolutionScale = 0.5f; s.m_SetImage = img;
@@ -304,7 +304,7 @@ public class Part001bTests : GameTest
     }
 
     [Fact]
-    public void Job44_StandaloneTouchscreen()
+    public void TouchscreenCallsOnlyLogOutsideWindowsPlayer()
     {
         Application.isEditor = true; StandaloneTouchscreen.Enable();
         Assert.True(Logged("only supported on player"));
@@ -316,7 +316,7 @@ public class Part001bTests : GameTest
     [Theory]
     [InlineData(RuntimePlatform.Android, true)]
     [InlineData(RuntimePlatform.LinuxPlayer, false)]
-    public void Job45_SwapSpriteForRuntimePlataform(RuntimePlatform p, bool mobile)
+    public void SpriteSwapsToMobileSpriteOnMobile(RuntimePlatform p, bool mobile)
     {
         var s = Add<SwapSpriteForRuntimePlataform>("s"); Sprite a = new Sprite(), m = new Sprite();
         Set(s, "m_Sprite", a); Set(s, "m_SpriteMobile", m); Application.platform = p; On(s);
@@ -324,7 +324,7 @@ public class Part001bTests : GameTest
     }
 
     [Fact]
-    public void Job46_TransformsExtensions()
+    public void TransformExtensionsReparentReorderFindResizeCloneAndClear()
     {
         var p = Make("p", rect: true).transform; p.position = new Vector3(5, 0, 0);
         var k = "abc".Select(ch => Make(ch.ToString(), p.gameObject).transform).ToArray(); var g = Make("g", k[0].gameObject);
@@ -343,7 +343,7 @@ public class Part001bTests : GameTest
     }
 
     [Fact]
-    public void Job47_PathsAndCrytoHelper()
+    public void SavesPathPerPlatformAndEncryptionRoundTrip()
     {
         var root = Application.persistentDataPath; Application.dataPath = Path.Combine(root, "a", "b", "Data");
         foreach (var (p, rel) in new[] { (RuntimePlatform.Android, ""), (RuntimePlatform.LinuxPlayer, "a/b/Saves"), (RuntimePlatform.OSXPlayer, "a/Saves") })
@@ -358,14 +358,14 @@ public class Part001bTests : GameTest
     }
 
     [Fact]
-    public void Rules_PanelNavigationScoring()
+    public void PanelNavigationScoresDirectionsAndKeepsPresetLinksUnlessOverridden()
     {
         var panel = Add<PanelExplicitNavigation>("panel", true);
         var pos = new[] { (0, 0), (200, 0), (0, -200), (200, -200), (120, -400), (400, 0) };
         var s = pos.Select((v, i) =>
         {
             var b = Make(((char)('A' + i)).ToString(), panel.gameObject, true).AddComponent<Button>();
-            b.transform.localPosition = new Vector3(v.Item1, v.Item2, 0); return (Selectable)b;
+            b.transform.localPosition = new Vector3(v.Item1, v.Item2, 0); return b;
         }).ToList();
         s[5].interactable = false; s[0].navigation = new Navigation { selectOnUp = s[5] };
         On(panel).ReassignNavigation();

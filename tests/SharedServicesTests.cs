@@ -1,4 +1,4 @@
-// Tests of jobs 1-20 (the shared scripts: config, saves, news, promo, transitions, dialogs, UI helpers) and their rules.
+// Tests of the studio's shared scripts (config, saves, news, promo, transitions, dialogs, UI helpers) and the rules they rest on.
 using System;
 using System.Collections;
 using System.Collections.Generic;
@@ -14,14 +14,14 @@ using UnityEngine.UI;
 using Xunit;
 using Object = UnityEngine.Object;
 
-public class Part001aTests : GameTest
+public class SharedServicesTests : GameTest
 {
     [Serializable] public class Rating { public string url; }
     public class Saved { public int i; public float f; public bool b; public string s = "keep"; }
     public class Inner { public string s; }
     public class Xd { public int n; public DayOfWeek e; public Vector3 spawn; public int[] stars = new int[0]; public List<string> items = new List<string>(); public Inner inner = new Inner(); }
 
-    public Part001aTests() => ResetNews();
+    public SharedServicesTests() => ResetNews();
 
     public override void Dispose()
     {
@@ -31,7 +31,7 @@ public class Part001aTests : GameTest
     }
 
     [Fact]
-    public void Job01_Config()
+    public void ConfigLoadsAtBootAndLooksUpPaths()
     {
         Set(typeof(Config), "rootNode", null);
         UnityHost.Boot();
@@ -42,7 +42,7 @@ public class Part001aTests : GameTest
     }
 
     [Fact]
-    public void Rules_ConfigMissingPathAndDefaults()
+    public void ConfigAcceptsAnySeparatorAndDefaultsWhenPathOrFileIsMissing()
     {
         string dir = TempDir(), old = UnityHost.ResourcesPath;
         File.WriteAllText(Path.Combine(dir, "Config.json"), "{\"a\": {\"i\": 3, \"f\": 2.5, \"b\": true}}");
@@ -70,7 +70,7 @@ public class Part001aTests : GameTest
     }
 
     [Fact]
-    public void Job02_JSONHelper()
+    public void JsonHelperRoundTripsNumbersAndBoolsAndIgnoresMissingFile()
     {
         Saves();
         JSONHelper.SaveToPathOnlyPropertiesDeclaredInThisType(new Saved { i = 5, f = 1.5f, b = true, s = "x" }, "s.json");
@@ -80,7 +80,7 @@ public class Part001aTests : GameTest
     }
 
     [Fact]
-    public void Rules_SimpleJsonMissingKeyKeepsField()
+    public void JsonLoadKeepsFieldsForMissingOrEmptyKeys()
     {
         File.WriteAllText(Path.Combine(Saves(), "p.json"), "{\"i\": 7, \"b\": \"\"}");
         var o = JSONHelper.LoadFromPathIntoThisObjectOnlyPropertiesDeclaredInThisType(new Saved { f = 2, b = true }, "p.json");
@@ -88,7 +88,7 @@ public class Part001aTests : GameTest
     }
 
     [Fact]
-    public void Job03_XMLHelper()
+    public void XmlHelperSavesEncryptedAndLoadsShallowOrDeep()
     {
         string saves = Saves();
         XMLHelper.SaveToPath(new Xd { n = 4, e = DayOfWeek.Friday, spawn = new Vector3(1.5f, -2, 8), stars = new[] { 3, 0, 2 }, items = { "a" }, inner = new Inner { s = "z" } }, "x.xml");
@@ -107,7 +107,7 @@ public class Part001aTests : GameTest
     }
 
     [Fact]
-    public void Rules_XmlFallbackOrderAndCorruptEnc()
+    public void XmlLoadFallsBackToPlainFileAndReturnsNullForCorruptEncryptedFile()
     {
         string saves = Saves();
         using (var f = File.Create(Path.Combine(saves, "p.xml")))
@@ -121,7 +121,7 @@ public class Part001aTests : GameTest
     }
 
     [Fact]
-    public void Job04_FileHelper()
+    public void FileHelperSavesEncryptedOrPlainAndAlwaysPlainInEditor()
     {
         string saves = Saves();
         FileHelper.Save("t.txt", "hello", true);
@@ -139,7 +139,7 @@ public class Part001aTests : GameTest
     }
 
     [Fact]
-    public void Job05_NewsPanel()
+    public void NewsPanelShowsHidesChecksOutAndClosesAfterThirtySeconds()
     {
         using var server = new NewsServerProcess();
         UnityHost.Boot();
@@ -171,7 +171,7 @@ public class Part001aTests : GameTest
     }
 
     [Fact]
-    public void Rules_NewsCooldownFiveWholeMinutes()
+    public void NewsCooldownClearsOnlyAfterMoreThanFiveWholeMinutesAway()
     {
         UnityHost.Boot();
         Set(typeof(NewsDisplay), "cooldown", 1u);
@@ -182,7 +182,7 @@ public class Part001aTests : GameTest
     }
 
     [Theory, InlineData("Nope", RuntimePlatform.LinuxPlayer, "404"), InlineData("Mirotra", RuntimePlatform.LinuxEditor, "News not avaliable")]
-    public void Rules_NewsFailureRetriesAfter30s(string game, RuntimePlatform platform, string log)
+    public void NewsFetchRetriesOnlyThirtySecondsAfterAFailure(string game, RuntimePlatform platform, string log)
     {
         using var server = new NewsServerProcess();
         (Application.productName, Application.platform) = (game, platform);
@@ -199,7 +199,7 @@ public class Part001aTests : GameTest
     }
 
     [Fact]
-    public void Job06_PromoPanel()
+    public void PromoPanelShowsPromoOpensLinkAndRaisesDefaultEvent()
     {
         using var server = new NewsServerProcess(PromoData());
         var raised = new List<int>();
@@ -220,7 +220,7 @@ public class Part001aTests : GameTest
     }
 
     [Theory, InlineData("Nope", RuntimePlatform.LinuxPlayer), InlineData("Mirotra", RuntimePlatform.LinuxEditor), InlineData("Bad", RuntimePlatform.LinuxPlayer)]
-    public void Rules_PromoFailureRaisesDefaultEvent(string game, RuntimePlatform platform)
+    public void PromoFailureRaisesDefaultEventAndKeepsPanelHidden(string game, RuntimePlatform platform)
     {
         using var server = new NewsServerProcess(PromoData());
         (Application.productName, Application.platform) = (game, platform);
@@ -231,7 +231,7 @@ public class Part001aTests : GameTest
     }
 
     [Fact]
-    public void Job07_SceneChangeAndReload()
+    public void ChangeToLoadsSceneAndReloadLoadsItAgain()
     {
         int a = 0;
         UnityHost.AddScene("A", s => a++);
@@ -244,7 +244,7 @@ public class Part001aTests : GameTest
     }
 
     [Fact]
-    public void Rules_ReloadWithSeveralScenesReloadsOnlyThatOne()
+    public void ReloadWithAdditiveScenesReloadsOnlyTheActiveScene()
     {
         int a = 0, b = 0;
         UnityHost.AddScene("A", s => { a++; new GameObject("a"); });
@@ -261,7 +261,7 @@ public class Part001aTests : GameTest
     }
 
     [Theory, InlineData(typeof(TransitionFade)), InlineData(typeof(TransitionIris)), InlineData(typeof(TransitionWipe))]
-    public void Job07_TransitionEffects(Type type)
+    public void TransitionEffectsBlockInputAndCoverTheSceneChange(Type type)
     {
         UnityHost.AddScene("A", null);
         var keep = new GameObject("Keep");
@@ -285,7 +285,7 @@ public class Part001aTests : GameTest
     }
 
     [Fact]
-    public void Job08_TansitionConfig()
+    public void TransitionConfigAssetPicksTheTransitionMadeAtBoot()
     {
         string dir = TempDir(), old = UnityHost.ResourcesPath;
         File.WriteAllText(Path.Combine(dir, "Fade.prefab.json"), "{\"components\": [{\"type\": \"AudioSource\"}, {\"type\": \"TransitionFade\", \"image\": {\"ref\": \"I\"}}], \"children\": [{\"name\": \"I\", \"components\": [{\"type\": \"RawImage\"}]}]}");
@@ -306,7 +306,7 @@ public class Part001aTests : GameTest
     }
 
     [Fact]
-    public void Job09_Dialog()
+    public void DialogSetsTextsSwapsButtonsAndReportsTheChoice()
     {
         bool? result = null;
         var d = Dialog.OpenDialog(r => result = r).SetTitleText("T").SetBodyText("B").SetLeftText("L").SetRightText("R")
@@ -328,7 +328,7 @@ public class Part001aTests : GameTest
     }
 
     [Fact]
-    public void Rules_DialogGuard()
+    public void DialogRefusesASecondOpenUntilTheFirstIsGone()
     {
         var d = Dialog.OpenDialog(null);
         Assert.Throws<InvalidOperationException>(() => Dialog.OpenDialog(null));
@@ -339,7 +339,7 @@ public class Part001aTests : GameTest
     }
 
     [Fact]
-    public void Job10_QuitButton()
+    public void QuitButtonAsksForConfirmationUnlessTurnedOff()
     {
         var es = new GameObject("ES").AddComponent<EventSystem>();
         var go = Make("Quit");
@@ -368,7 +368,7 @@ public class Part001aTests : GameTest
     }
 
     [Fact]
-    public void Job11_OptionsButton()
+    public void OptionsButtonOpensOnlyOneOptionsCanvas()
     {
         var go = Make("Options button");
         Set(go.AddComponent<OptionsScript>(), "m_Button", go.AddComponent<Button>());
@@ -386,7 +386,7 @@ public class Part001aTests : GameTest
     }
 
     [Fact]
-    public void Job12_Selector()
+    public void SelectorScrollsItemIntoViewAtOnceOrAnimated()
     {
         var root = Make("Scroll", null, true);
         var content = (RectTransform)Make("Content", root, true).transform;
@@ -415,7 +415,7 @@ public class Part001aTests : GameTest
     }
 
     [Fact]
-    public void Job13_PanelExplicitNavigation()
+    public void PanelNavigationLinksButtonsAfterDelayAndSelectsFirst()
     {
         var es = new GameObject("ES").AddComponent<EventSystem>();
         var panel = Make("Panel", null, true);
@@ -445,7 +445,7 @@ public class Part001aTests : GameTest
     }
 
     [Fact]
-    public void Job14_HighlightOnInput()
+    public void HighlightSelectsAtStartReselectsOnInputAndDestroysOnDisable()
     {
         var es = new GameObject("ES").AddComponent<EventSystem>();
         var go = Make("H");
@@ -466,7 +466,7 @@ public class Part001aTests : GameTest
     }
 
     [Fact]
-    public void Job15_ObjectPool()
+    public void PoolHandsOutAndTakesBackObjectsAndDestroysOthers()
     {
         var go = Make("Pool");
         var pool = go.AddComponent<PoolObject>();
@@ -491,7 +491,7 @@ public class Part001aTests : GameTest
     }
 
     [Fact]
-    public void Rules_PoolGrowsByFour()
+    public void PoolGrowsByFourWhenEmpty()
     {
         var go = Make("Pool");
         var pool = go.AddComponent<PoolObject>();
@@ -503,7 +503,7 @@ public class Part001aTests : GameTest
     }
 
     [Fact]
-    public void Job16_InstantiateEvent()
+    public void InstantiateEventSpawnsPooledCopyAtOffset()
     {
         var prefab = new GameObject("P");
         prefab.transform.localScale = new Vector3(3, 3, 3);
@@ -523,7 +523,7 @@ public class Part001aTests : GameTest
     }
 
     [Fact]
-    public void Job17_RandomClip()
+    public void PickOneAndPlayPlaysARandomClipAtPositionOrCamera()
     {
         var cam = new GameObject("Cam") { tag = "MainCamera" };
         cam.AddComponent<Camera>();
@@ -543,7 +543,7 @@ public class Part001aTests : GameTest
     }
 
     [Fact]
-    public void Job18_AutoRebuildLayout()
+    public void LayoutRebuildWaitsTheDelayAndHonoursImmediate()
     {
         var go = Make("L", null, true);
         var a = go.AddComponent<AutoRebuildLayout>();
@@ -561,7 +561,7 @@ public class Part001aTests : GameTest
     }
 
     [Fact]
-    public void Job19_CameraScaler()
+    public void CameraScalerSizesMainCameraByScreenWidth()
     {
         var main = new GameObject("Main") { tag = "MainCamera" }.AddComponent<Camera>();
         var other = new GameObject("Other").AddComponent<Camera>();
@@ -578,7 +578,7 @@ public class Part001aTests : GameTest
     }
 
     [Fact]
-    public void Job20_CanvasScreenSizeHotfix()
+    public void CanvasHotfixScalesWithScreenOnlyBelowReferenceSize()
     {
         var go = Make("C");
         var cs = go.AddComponent<CanvasScaler>();

@@ -1,4 +1,4 @@
-// Tests of the Mirotra jobs (48-74) and the rules they rest on, run through the game's code on the stand-in host.
+// Tests of the Mirotra puzzle game's scripts and the rules they rest on, run through the game's code on the stand-in host.
 using System.IO;
 using System.Linq;
 using System.Net;
@@ -14,11 +14,11 @@ using UnityEngine.UI;
 using Xunit;
 using Object = UnityEngine.Object;
 
-public class Part002Tests : GameTest
+public class MirotraGameTests : GameTest
 {
     int nop;
 
-    public Part002Tests() => Statics();
+    public MirotraGameTests() => Statics();
     public override void Dispose() { Statics(); base.Dispose(); }
     static void Statics() { Set(typeof(ActionEnableCheatServer), "activated", false); Set(typeof(LevelDataHelper), "_save", null); }
 
@@ -41,7 +41,7 @@ public class Part002Tests : GameTest
     }
 
     [Fact]
-    public void Job48_CheatServerSwitch()
+    public void CheatSwitchStartsServerOnceAndReloadsScene()
     {
         var go = Clicker();
         Clicks(go, new[] { 2, 2 });
@@ -56,7 +56,7 @@ public class Part002Tests : GameTest
     [Theory]
     [InlineData(new[] { 2, 2, 2 })]
     [InlineData(new[] { 2, 25 })]
-    public void Rules_CheatSwitchThreeClickWindow(int[] gaps)
+    public void CheatSwitchIgnoresExtraOrSlowClicks(int[] gaps)
     {
         var go = Clicker();
         Clicks(go, gaps);
@@ -65,7 +65,7 @@ public class Part002Tests : GameTest
     }
 
     [Fact]
-    public void Job49_CheatConsoleCommands()
+    public void ConsoleCommandsLoadScenesSetResolutionUnlockAndReload()
     {
         UnityHost.Boot();
         int built = 0, port = FreePort();
@@ -97,7 +97,7 @@ public class Part002Tests : GameTest
     [InlineData("screen setResolution a b 1", "FormatException")]
     [InlineData("levels load", "you must pass")]
     [InlineData("levels unload A", "Command not found")]
-    public void Rules_ConsoleUnknownCommandAndArgumentErrors(string line, string said)
+    public void ConsoleReportsBadArgumentsAndUnknownCommandsWithoutEffect(string line, string said)
     {
         int n = CUDLR.Console.Output.Length;
         CUDLR.Console.Run(line);
@@ -119,7 +119,7 @@ public class Part002Tests : GameTest
     }
 
     [Fact]
-    public void Job50_ComplexBehaviour()
+    public void ComplexBehaviourCallsRuntimeHooksInOrder()
     {
         var go = Make("C");
         var c = go.AddComponent<Complex>();
@@ -130,7 +130,7 @@ public class Part002Tests : GameTest
     }
 
     [Fact]
-    public void Job51_DisableAtEnd()
+    public void AnimatorStateEndDisablesObjectForListedStatesOnly()
     {
         var d = ScriptableObject.CreateInstance<DisableAtEnd>();
         d.states = new[] { "Open" };
@@ -145,7 +145,7 @@ public class Part002Tests : GameTest
     }
 
     [Fact]
-    public void Job52_MeshColliderWiggleFix()
+    public void MeshColliderFixWigglesThenRestoresPosition()
     {
         var go = Make("W");
         go.transform.localPosition = new Vector3(1, 2, 3);
@@ -163,7 +163,7 @@ public class Part002Tests : GameTest
     class Ident : IdentifiableBehaviour { public T GetOrAdd<T>(GameObject g) where T : Component => GetOrAddComponent<T>(g); }
 
     [Fact]
-    public void Job53_IdentifiableAndSimpleBehaviour()
+    public void IdentifiableKeepsGuidOnCloneAndFindsComponents()
     {
         var go = Make("I");
         var id = go.AddComponent<Ident>();
@@ -187,7 +187,7 @@ public class Part002Tests : GameTest
     static byte[] Der(byte tag, params byte[][] parts) => new[] { tag, (byte)parts.Sum(p => p.Length) }.Concat(parts.SelectMany(p => p)).ToArray();
 
     [Fact]
-    public void Job54_RsaSimpleParseASN1()
+    public void RsaParsesModulusAndExponentFromPublicKeyDer()
     {
         var key = new System.Security.Cryptography.RSACryptoServiceProvider(512).ExportParameters(false);
         var mod = new byte[] { 0 }.Concat(key.Modulus).ToArray();
@@ -207,7 +207,7 @@ public class Part002Tests : GameTest
     }
 
     [Fact]
-    public void Job55_StateMachineBehaviour()
+    public void StateMachineReportsOnlyRealStateChanges()
     {
         var m = Make("M").AddComponent<Machine>();
         m.Go("a");
@@ -220,7 +220,7 @@ public class Part002Tests : GameTest
     class Rec : MonoBehaviour { public string log = ""; public void Take(int v) => log += "P" + v; public void Ping() => log += "N"; }
 
     [Fact]
-    public void Job56_InvokeOverride()
+    public void InvokeOverrideCallsPersistentListenersWithTheArgument()
     {
         var r = Make("R").AddComponent<Rec>();
         var e = new IntEvent();
@@ -249,7 +249,7 @@ public class Part002Tests : GameTest
     static AudioClip Clip() => AudioClip.Create("c", 10, 1, 44100, false);
 
     [Fact]
-    public void Job57_Clickable()
+    public void ClickableFiresOnlyOnScrambledTileAndOutlinesOnHover()
     {
         var (tile, c) = Control<Clickable>();
         var k = c.GetComponent<Clickable>();
@@ -273,7 +273,7 @@ public class Part002Tests : GameTest
     }
 
     [Fact]
-    public void Job58_Togglable()
+    public void TogglableTogglesOnlyOnScrambledOrSolvedTile()
     {
         var (tile, c) = Control<Togglable>();
         var t = c.GetComponent<Togglable>();
@@ -294,7 +294,7 @@ public class Part002Tests : GameTest
     }
 
     [Fact]
-    public void Job60_DebugColliderAndFPS()
+    public void DebugColliderDrawsWireCubeAndFpsShowsFrameRates()
     {
         var go = Make("D");
         go.transform.position = new Vector3(1, 2, 3);
@@ -361,7 +361,7 @@ public class Part002Tests : GameTest
     [Theory]
     [InlineData(30f)]
     [InlineData(200f)]
-    public void Job61_MirotraCameraMananger(float yaw)
+    public void CameraOrbitsFocusesTileShakesAndReturnsOnGameOver(float yaw)
     {
         var m = Rig(out var tile, out var ping, yaw);
         var turn = tile.GetComponent<Turnable>();
@@ -395,7 +395,7 @@ public class Part002Tests : GameTest
     }
 
     [Fact]
-    public void Rules_CameraTapThresholdAndPitchClamp()
+    public void CameraTapThresholdAndPitchClamp()
     {
         var m = Rig(out _, out _);
         Press(Centre, Centre + new Vector2(0, 10.5f));
@@ -416,13 +416,13 @@ public class Part002Tests : GameTest
     [InlineData(-370, -10)]
     [InlineData(190, -170)]
     [InlineData(540, 180)]
-    public void Rules_CameraAngleWrap(float angle, float wrapped)
+    public void CameraWrapsAnglesIntoHalfTurnRange(float angle, float wrapped)
     {
         Assert.Equal(wrapped, (float)Call(Make("C").AddComponent<MirotraCameraMananger>(), "Wrap", angle), 3);
     }
 
     [Fact]
-    public void Job62_MirotraSetup()
+    public void SetupSetsMobileFrameRateAndScalesResolutionByDpi()
     {
         Application.platform = RuntimePlatform.Android;
         Screen.dpi = 400;
@@ -432,7 +432,7 @@ public class Part002Tests : GameTest
     }
 
     [Fact]
-    public void Job63_OutlinePostEffect()
+    public void OutlineEffectKeepsOneOutlineOnItsLayerAndRemovesItselfOnIos()
     {
         var cam = Make("Main");
         cam.transform.position = new Vector3(5, 0, 0);
@@ -466,7 +466,7 @@ public class Part002Tests : GameTest
     }
 
     [Fact]
-    public void Job64_SimpleMeshCombine()
+    public void MeshCombineMergesChildMeshesAndDisablesTheirRenderers()
     {
         var p = Make("P");
         p.transform.position = new Vector3(10, 0, 0);
@@ -490,7 +490,7 @@ public class Part002Tests : GameTest
     }
 
     [Fact]
-    public void Job65_SocialRate()
+    public void RateOpensConfiguredRatingUrl()
     {
         Make("S").AddComponent<SocialCommonFunctions>().Rate();
         Assert.Equal(new[] { Config.LookString("rating.url") }, UnityHost.OpenedUrls);
@@ -500,7 +500,7 @@ public class Part002Tests : GameTest
     static Touch Finger(int id, float x, float dx, float dy) => new Touch { fingerId = id, phase = TouchPhase.Moved, position = new Vector2(x, 370), deltaPosition = new Vector2(dx, dy) };
 
     [Fact]
-    public void Job66_Trackball()
+    public void TrackballPinchZoomsAndTwoFingerDragTurnsAboutCentre()
     {
         var go = Make("Ball");
         var tb = go.AddComponent<Trackball>();
@@ -520,7 +520,7 @@ public class Part002Tests : GameTest
     }
 
     [Fact]
-    public void Job67_Trackorbit()
+    public void TrackorbitOrbitsWithMouseZoomsWithScrollOrPinchAndClampsPitch()
     {
         var go = Make("Orbit");
         go.transform.eulerAngles = new Vector3(10, 0, 0);
@@ -547,7 +547,7 @@ public class Part002Tests : GameTest
     static PointerEventData Hit(Vector3 p, int id = 1) => new PointerEventData(null) { pointerId = id, pointerCurrentRaycast = new RaycastResult { worldPosition = p } };
 
     [Fact]
-    public void Job68_Turnable()
+    public void TurnableTurnsWithTheDraggingPointerOnly()
     {
         var go = Make("Turn", new GameObject("Base"));
         var t = go.AddComponent<Turnable>();
@@ -560,7 +560,7 @@ public class Part002Tests : GameTest
     }
 
     [Fact]
-    public void Job69_Tutorial1()
+    public void FirstTutorialShowsHintOnFocusThenScramblesAndHidesWhenSolved()
     {
         var go = Make("Tut");
         var an = go.AddComponent<Animator>();
@@ -609,7 +609,7 @@ public class Part002Tests : GameTest
     }
 
     [Fact]
-    public void Job70_Tutorial2()
+    public void SecondTutorialTurnsCameraAndPausesAfterInput()
     {
         Tut2(out var cam);
         UnityHost.Run(8, 0.125f);
@@ -624,7 +624,7 @@ public class Part002Tests : GameTest
     }
 
     [Fact]
-    public void Rules_Tutorial2PauseCountdown()
+    public void SecondTutorialResumesOnlyAfterInputFreeCountdown()
     {
         var t = Tut2(out var cam);
         var an = t.GetComponent<Animator>();
@@ -665,7 +665,7 @@ public class Part002Tests : GameTest
     }
 
     [Fact]
-    public void Job71_LevelSelect()
+    public void LevelSelectNumbersLocksFlagsCheckpointAndLoadsLevel()
     {
         UnityHost.AddScene("Tutorial_1", s => { });
         var items = PackView("Tutorial_1a", out var sr, "Tutorial_1", "Tutorial_1a");
@@ -681,7 +681,7 @@ public class Part002Tests : GameTest
     }
 
     [Fact]
-    public void Rules_PackOrderAndEmptyPack()
+    public void PacksSortByOrderAndEmptyPackBuildsEmptyView()
     {
         string old = UnityHost.ResourcesPath, dir = Directory.CreateDirectory(Path.Combine(Application.persistentDataPath, "Res", "Packs")).FullName;
         File.WriteAllText(Path.Combine(dir, "A.asset.json"), "{\"type\": \"Mirotra.UnityScenePack\", \"m_Order\": 1, \"m_Levels\": [{\"m_Name\": \"X\"}]}");
@@ -701,7 +701,7 @@ public class Part002Tests : GameTest
     }
 
     [Fact]
-    public void Rules_LevelViewCheckpointAndLockedShake()
+    public void LockedCheckpointIsIgnoredAndLockedLevelShakes()
     {
         var items = PackView("Tutorial_2", out var sr, "Tutorial_1");
         Assert.False(items[2].Continue); // a locked checkpoint is neither flagged nor scrolled to
@@ -716,7 +716,7 @@ public class Part002Tests : GameTest
     }
 
     [Fact]
-    public void Job72_SwapPackTitle()
+    public void PackTitleSwapsWhenScrollSnapChangesPage()
     {
         UnityHost.Boot();
         Locate.Localized.Load("en");
@@ -745,7 +745,7 @@ public class Part002Tests : GameTest
     }
 
     [Fact]
-    public void Job73_UIOpenShape()
+    public void OpenShapeOpensWhenSolvedAndPlaysLockedOtherwise()
     {
         var go = Make("Open");
         var an = go.AddComponent<Animator>();
@@ -768,7 +768,7 @@ public class Part002Tests : GameTest
     }
 
     [Fact]
-    public void Job74_ZMaskable()
+    public void ZMaskableGivesRenderersOwnMaterialsInMaskedQueue()
     {
         var go = Make("Z");
         var shared = new Material((Shader)null);
